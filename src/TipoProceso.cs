@@ -1,0 +1,11 @@
+namespace Instalador
+{
+    /// <summary>
+    /// Installing or updating.
+    /// </summary>
+    public enum TipoProceso
+    {
+        Instalar,
+        Actualizar,
+    }
+}
