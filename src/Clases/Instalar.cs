@@ -1078,7 +1078,7 @@ namespace Instalador.Clases
 
             if (Params._Modo != Functions.OpcionInstal.Terminal)
             {
-                if (Params._Notificaciones != Functions.OptionNotificaciones.No)
+                if (Params._Notificaciones != eTipoNotificaciones.NoAceptado)
                 {
                     DB._SaveDbVariable(Params._VariableNotificaciones, Convert.ToString((int)Params._Notificaciones), "I", Params._Instalar._BdComunes);
                 }

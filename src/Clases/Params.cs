@@ -163,6 +163,7 @@ namespace Instalador.Clases
             }
         }
 
+        public static TipoProceso _AssemblyInstall => TipoProceso.Instalar;
         public static string _AssemblyTipoTexto { get => _cAssemblyTipoTexto; set => _cAssemblyTipoTexto = value; }
         public static string _AssemblyVersion { get => _cAssemblyVersion; set => _cAssemblyVersion = value; }
         public static TipoOrigen _Origen { get => _eOrigen; set => _eOrigen = value; }
@@ -635,7 +636,7 @@ namespace Instalador.Clases
                 // Origin is Cd only when an install path was found and no terminal path exists.
                 // Every other combination means Internet. Automatic runs keep whatever origin was
                 // preset.
-                _Origen = string.IsNullOrWhiteSpace(_Rutainstall) || !string.IsNullOrWhiteSpace(_Rutaterminal) ? TipoOrigen.Internet : TipoOrigen.Cd;
+                _Origen = string.IsNullOrWhiteSpace(_Rutainstall) || !string.IsNullOrWhiteSpace(_Rutaterminal) ? TipoOrigen.Internet : TipoOrigen.Local;
             }
 
             lcValor = "";

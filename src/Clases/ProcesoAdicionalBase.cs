@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.Data;
 using System.Linq;
 using Instalador.Interfaces;
-using Instalador.Clases.VerificarGrupos;
+using static Instalador.Clases.VerificarGrupos;
 
 namespace Instalador.Clases
 {

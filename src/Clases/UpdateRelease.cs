@@ -51,7 +51,7 @@ namespace Instalador.Clases
         {
             // The MIDP variable is removed from every group's common database, but only for
             // Privolia updates that have an assembly type.
-            if (Params._AssemblyTipo != AssemblyTipo.Ninguno && Params._TipoAplicacionActualizacion == TipoAplicacionActualizacion.Privolia)
+            if (Params._AssemblyTipo == TipoProceso.Actualizar && Params._TipoAplicacionActualizacion == TipoAplicacionActualizacion.Privolia)
             {
                 foreach (GrupoDetalle loGrupo in Params._GruposDetalle)
                 {

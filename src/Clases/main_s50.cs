@@ -1255,7 +1255,7 @@ namespace Instalador.Clases
         private static bool TablaNotificaOk(string tcComunesTabla)
         {
             // For Sage 50 the table is taken to have the needed columns without a check.
-            if ((Params._AssemblyTipo == TipoAssemblyEjecutable.S50 || Params._TipoAplicacionActualizacion == TipoAplicacionActualizacion.Privolia))
+            if ((Params._TipoAplicacionActualizacion == TipoAplicacionActualizacion.Privolia))
             {
                 return true;
             }

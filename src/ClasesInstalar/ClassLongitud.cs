@@ -1,7 +1,7 @@
 using System.Collections.Generic;
 using System.IO;
 using Instalador.Clases;
-using static eTipoEncoding;
+using static Instalador.eTipoEncoding;
 using static Instalador.Clases.Params;
 
 namespace Instalador.ClasesInstalar

@@ -443,7 +443,7 @@ namespace Instalador.Forms
                 {
                     lcMensaje = string.Format("Número de intentos de actualización anteriores: {0}", lnIntentos);
                 }
-                if (Params._TipoActualizacion == TipoActualizacion.Normal && lnIntentos > 2)
+                if (Params._TipoActualizacion == TipoActualizacion.Diferencial && lnIntentos > 2)
                 {
                     lcMensaje += ", cambiado el tipo de actualización a 'Reparar y actualizar'";
                     Params._TipoActualizacion = TipoActualizacion.Total;
@@ -887,7 +887,7 @@ namespace Instalador.Forms
 
         private bool SavePaginaNotificaciones()
         {
-            if (Params._Notificaciones == eTipoNotificaciones.NoSeleccionado)
+            if (Params._Notificaciones == eTipoNotificaciones.NoAceptado)
             {
                 Functions._MessageBox("Para poder continuar con el proceso debe seleccionar una opción.", "", MessageBoxButtons.OK, MessageBoxIcon.Warning);
                 return false;

@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 using Instalador.Clases;
-using Instalador.Clases.VerificarGrupos;
+using static Instalador.Clases.VerificarGrupos;
 
 namespace Instalador.Interfaces
 {

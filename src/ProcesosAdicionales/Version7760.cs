@@ -48,7 +48,7 @@ namespace Instalador.ProcesosAdicionales
         }
 
         /// <summary>
-        /// Only Comunes and Gestion do work. Menus, Addon and any other action return false without
+        /// Only Comunes and Gestion do work. Addon and any other action return false without
         /// touching a database.
         /// </summary>
         public override bool _Execute(InfoGrupo toInfoGrupo, AccionProcesoAdicional toAction)
@@ -60,7 +60,6 @@ namespace Instalador.ProcesosAdicionales
             {
                 case AccionProcesoAdicional.Comunes: lbReturn = ExecuteProcesosComunes(); break;
                 case AccionProcesoAdicional.Gestion: lbReturn = ExecuteProcesosGestion(); break;
-                case AccionProcesoAdicional.Menus: break;
                 case AccionProcesoAdicional.Addon: break;
             }
 

@@ -119,9 +119,6 @@ namespace Instalador.ProcesosAdicionales
                     lbReturn = this.ExecuteProcesosGestion();
                     break;
 
-                case AccionProcesoAdicional.Comercio:
-                    break;
-
                 case AccionProcesoAdicional.Addon:
                     break;
             }

@@ -141,11 +141,7 @@ namespace Instalador.ProcesosAdicionales
             {
                 case AccionProcesoAdicional.Comunes:
                     break;
-                case AccionProcesoAdicional.Presupuestos:
-                    break;
                 case AccionProcesoAdicional.Gestion:
-                    break;
-                case AccionProcesoAdicional.Comercio:
                     break;
                 case AccionProcesoAdicional.Addon:
                     break;

@@ -401,9 +401,9 @@ namespace Instalador.UserControls
             this.panelTituloFiltros = new Instalador.UserControls.PanelTitulo();
             this.ewgridValidaciones = new Instalador.Clases.ewgridBase();
             this.filtroIncidencias = new Instalador.DTS.UserControls.FiltroIncidencias();
-            this.ewlabelValidacion = new Instalador.Clases.ewlabel();
-            this.ewLblIncidencias = new Instalador.Clases.ewlabel();
-            this.labelInformacion = new Instalador.Clases.ewlabel();
+            this.ewlabelValidacion = new Instalador.UserControls.ewlabel();
+            this.ewLblIncidencias = new Instalador.UserControls.ewlabel();
+            this.labelInformacion = new Instalador.UserControls.ewlabel();
             this.textBoxInformacion = new System.Windows.Forms.TextBox();
             this.contextMenuStrip1 = new System.Windows.Forms.ContextMenuStrip(this.components);
             this.panel1.SuspendLayout();

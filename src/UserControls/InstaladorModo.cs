@@ -1,7 +1,7 @@
 using System;
 using System.Windows.Forms;
 using Instalador.Clases;
-using Instalador.Clases.Functions;
+using static Instalador.Clases.Functions;
 
 namespace Instalador.UserControls
 {

@@ -75,7 +75,7 @@ namespace Instalador.UserControls
 			this.linkLabel1 = new System.Windows.Forms.LinkLabel();
 			this.imgTelefono = new System.Windows.Forms.PictureBox();
 			this.lblTelefono = new System.Windows.Forms.Label();
-			this.ewpanelRtf = new Instalador.ewpanel();
+			this.ewpanelRtf = new Instalador.UserControls.ewpanel();
 			this.eulaRtf = new System.Windows.Forms.RichTextBox();
 			((System.ComponentModel.ISupportInitialize)(this.pictureBox1)).BeginInit();
 			((System.ComponentModel.ISupportInitialize)(this.pictureBox2)).BeginInit();
