@@ -1,5 +1,4 @@
 using Newtonsoft.Json;
-using Instalador.Estructuras;
 using System.IO;
 using System.Diagnostics;
 using Newtonsoft.Json.Linq;

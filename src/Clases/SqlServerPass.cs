@@ -4,7 +4,7 @@ using System.Data;
 using System.IO;
 using System.Windows.Forms;
 using System.Xml;
-using Sage._50.Clases;
+using Instalador.DTS.Forms;
 using Instalador.Forms;
 
 namespace Instalador.Clases
@@ -218,7 +218,7 @@ namespace Instalador.Clases
                 // finishes, so lbOk is set before the return.
                 loForm.Invoke(new MethodInvoker(() =>
                 {
-                    using (frmPassword loPassword = new frmPassword())
+                    using (frmRestorePass loPassword = new frmRestorePass())
                     {
                         loPassword.BringToFront();
                         loPassword.TopMost = true;

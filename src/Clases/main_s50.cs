@@ -6,7 +6,6 @@ using System.IO;
 using System.Xml;
 using System.Data;
 using System.Reflection;
-using Win_Vistas;
 using System.Management;
 using System.Security.Policy;
 

@@ -1,5 +1,4 @@
 using Instalador.Clases;
-using Instalador.Database;
 using System;
 using System.Windows.Forms;
 using Instalador;

@@ -1,0 +1,79 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Text;
+using Newtonsoft.Json;
+
+namespace Instalador.Clases
+{
+    /// <summary>
+    /// Base de los pasos de comprobación, copia, actualización e instalación: eventos de progreso y error,
+    /// lista de incidencias y lectura de ficheros JSON.
+    /// </summary>
+    public class VerificarBase
+    {
+        public delegate void _ErrorEventHandler(Exception toException);
+        public delegate void _ProgresoEventHandler(ProgresoEventArgs toProgreso);
+
+        public event _ErrorEventHandler _Error;
+        public event _ProgresoEventHandler _Progreso;
+
+        public List<Incidencia> _Incidencias = new List<Incidencia>();
+
+        /// <summary>
+        /// Error que detiene el paso.
+        /// </summary>
+        protected void NotificarExcepcion(Exception toException)
+        {
+            _Error?.Invoke(toException);
+        }
+
+        /// <summary>
+        /// Guarda la incidencia y la comunica como una línea de error del progreso.
+        /// </summary>
+        protected void NotificarError(string tcMensaje)
+        {
+            NotificarError(tcMensaje, "");
+        }
+
+        protected void NotificarError(string tcMensaje, string tcTabla)
+        {
+            _Incidencias.Add(new Incidencia(tcMensaje) { _Tabla = tcTabla });
+            NotificarProgreso(tcMensaje, true);
+        }
+
+        /// <summary>
+        /// Con tnTotal, tnPorcentaje es la parte hecha de ese total.
+        /// </summary>
+        protected void NotificarProgreso(string tcMensaje, bool tlError = false, int tnPorcentaje = 0, bool tlMostrarBarra = false, int tnTotal = 0, bool tlGuardarLog = true)
+        {
+            _Progreso?.Invoke(new ProgresoEventArgs
+            {
+                _Progreso = tcMensaje,
+                _Error = tlError,
+                _Porcentaje = tnTotal > 0 ? Math.Min(100, tnPorcentaje * 100 / tnTotal) : tnPorcentaje,
+                _MostrarBarra = tlMostrarBarra,
+                _GuardarLog = tlGuardarLog
+            });
+        }
+
+        /// <summary>
+        /// Lee una lista JSON de un fichero con la codificación indicada (sin codificación: la que detecte el lector).
+        /// Si el fichero no existe o no se puede leer, devuelve una lista vacía y lo comunica como error.
+        /// </summary>
+        protected List<T> Deserialize<T>(string tcFile, eTipoEncoding teEncoding)
+        {
+            try
+            {
+                string lcEncoding = Functions._GetEnumDescription(teEncoding);
+                string lcJson = string.IsNullOrEmpty(lcEncoding) ? File.ReadAllText(tcFile) : File.ReadAllText(tcFile, Encoding.GetEncoding(lcEncoding));
+                return JsonConvert.DeserializeObject<List<T>>(lcJson) ?? new List<T>();
+            }
+            catch (Exception loEx)
+            {
+                NotificarError("No se ha podido leer el fichero " + tcFile + " (" + loEx.Message + ")");
+                return new List<T>();
+            }
+        }
+    }
+}
