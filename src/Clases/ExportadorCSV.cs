@@ -294,7 +294,7 @@ namespace Instalador.Clases
             var lcValor = string.Empty;
             // The empty name gives the invariant culture, then decimals and separator are set.
             // With the defaults, 1234.5 becomes "1234,50".
-            var culture = System.Globalization.CultureInfo.CreateSpecificCulture("");
+            var culture = (System.Globalization.CultureInfo)System.Globalization.CultureInfo.CreateSpecificCulture("").Clone();
             culture.NumberFormat.NumberDecimalDigits = _NumeroDeDecimales;
             culture.NumberFormat.NumberDecimalSeparator = _SeparadorDecimal;
             // Convert.ToDecimal(null) returns 0, so a NULL value is exported as "0,00". _Longitud
@@ -306,11 +306,7 @@ namespace Instalador.Clases
     public class CustomDateCSV : CustomCSVFormatter
     {
         private const string _SeparadorPorDefecto = @"/";
-        /// <summary>
-        /// In .NET patterns "mm" is minutes, so this default puts the minutes where the month would
-        /// be.
-        /// </summary>
-        private const string _formatoPorDefecto = @"dd-mm-yyyy";
+        private const string _formatoPorDefecto = @"dd/MM/yyyy";
         public string _FormatoParaFecha { get; set; } = _formatoPorDefecto;
         public string _Separador { get; set; } = _SeparadorPorDefecto;
         public CustomDateCSV(string dateFormat = _formatoPorDefecto, string separador = _SeparadorPorDefecto)
@@ -327,7 +323,7 @@ namespace Instalador.Clases
                 // An empty date gives 10 spaces, the width of a dd/MM/yyyy date.
                 return lcValor.PadLeft(10, ' ');
             }
-            var culture = System.Globalization.CultureInfo.CreateSpecificCulture("");
+            var culture = (System.Globalization.CultureInfo)System.Globalization.CultureInfo.CreateSpecificCulture("").Clone();
 
             var dtfi = new System.Globalization.DateTimeFormatInfo()
             {
@@ -339,7 +335,7 @@ namespace Instalador.Clases
             if (valor is string)
                 valor = Convert.ToDateTime(valor);
 
-            lcValor = Convert.ToDateTime(valor, culture).ToShortDateString();
+            lcValor = Convert.ToDateTime(valor, culture).ToString("d", culture);
 
             return lcValor;
         }

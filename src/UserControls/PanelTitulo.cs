@@ -4,7 +4,7 @@ using System.Windows.Forms;
 namespace Instalador.UserControls
 {
     /// <summary>
-    /// Cabecera de una sección: el título y una línea debajo.
+    /// Cabecera de una sección: el título y una línea debajo; lo demás de la sección va dentro.
     /// </summary>
     public class PanelTitulo : UserControl
     {
@@ -17,7 +17,7 @@ namespace Instalador.UserControls
 
         private void PanelTitulo_Paint(object sender, PaintEventArgs e)
         {
-            e.Graphics.DrawLine(Pens.Silver, 0, Height - 1, Width, Height - 1);
+            e.Graphics.DrawLine(Pens.Silver, 0, lblTitulo.Bottom, Width, lblTitulo.Bottom);
         }
 
         private void InitializeComponent()
@@ -27,9 +27,10 @@ namespace Instalador.UserControls
             // 
             // lblTitulo
             // 
-            this.lblTitulo.Dock = System.Windows.Forms.DockStyle.Fill;
+            this.lblTitulo.Dock = System.Windows.Forms.DockStyle.Top;
             this.lblTitulo.Font = new System.Drawing.Font("Segoe UI", 11.25F);
             this.lblTitulo.Name = "lblTitulo";
+            this.lblTitulo.Size = new System.Drawing.Size(400, 24);
             this.lblTitulo.TabIndex = 0;
             this.lblTitulo.TextAlign = System.Drawing.ContentAlignment.MiddleLeft;
             // 
