@@ -851,6 +851,29 @@ namespace Instalador.Clases
             return _RequisitosVersionSO(PlatformID.Win32NT, 10, 0);
         }
 
+        /// <summary>
+        /// Versión de SQL Server Express para este sistema: 2019 desde Windows 10, 2014 en los anteriores.
+        /// </summary>
+        public static void _VersionSqlserverSO(ref Sqlserver toSqlServer)
+        {
+            toSqlServer._TipoSqlserver = _RequisitivoVersionMinimaWindows() ? 2019 : 2014;
+            string lcVersion = toSqlServer._TipoSqlserver == 2019 ? "150" : "120";
+            toSqlServer._Params = new ParamsSql
+            {
+                _folder = "SQL" + toSqlServer._TipoSqlserver,
+                _file = "setup.exe",
+                _config = "ConfigurationFile.ini",
+                _folder_log_base = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.ProgramFiles), "Microsoft SQL Server", lcVersion, "Setup Bootstrap", "Log"),
+                _SqlInstancia = Environment.MachineName + "\\SAGE50",
+                _SqlPassword = Params._ObtenerPasswordSql()
+            };
+        }
+
+        public static string _VersionSqlserverNombre(int teTipoSqlserver)
+        {
+            return "Microsoft SQL Server " + teTipoSqlserver + " Express";
+        }
+
         public static string _GetEntornoServices()
         {
             return _cServicesUrl;

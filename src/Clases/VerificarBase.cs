@@ -21,6 +21,15 @@ namespace Instalador.Clases
         public List<Incidencia> _Incidencias = new List<Incidencia>();
 
         /// <summary>
+        /// Los avisos de un paso que éste ejecuta llegan a los suscriptores de éste.
+        /// </summary>
+        protected void ReenviarEventos(VerificarBase toPaso)
+        {
+            toPaso._Progreso += x => _Progreso?.Invoke(x);
+            toPaso._Error += x => _Error?.Invoke(x);
+        }
+
+        /// <summary>
         /// Error que detiene el paso.
         /// </summary>
         protected void NotificarExcepcion(Exception toException)

@@ -1,0 +1,53 @@
+using System;
+using System.Diagnostics;
+using System.IO;
+using Instalador.Clases;
+
+namespace Instalador.Servicios
+{
+    /// <summary>
+    /// Actualización automática: una tarea programada de Windows que cada día, a la hora de instalación, arranca el actualizador
+    /// del terminal con sus argumentos posicionales (ruta de instalación|AUTOMATICO). En modo manual la tarea se quita.
+    /// </summary>
+    public class LiveUpdate : VerificarBase
+    {
+        public string _NombreTarea => Params._NombreProducto + " Live Update";
+
+        /// <summary>
+        /// Argumentos de schtasks.exe que crean (o quitan, en modo manual) la tarea.
+        /// </summary>
+        public string _ArgumentosTarea()
+        {
+            if (!string.Equals(Params._UpdateModoInstall, "Automatic", StringComparison.OrdinalIgnoreCase))
+            {
+                return "/Delete /F /TN \"" + _NombreTarea + "\"";
+            }
+            string lcActualizador = Path.Combine(Params._Rutaterminal, Params._FicheroActualizaExe);
+            string lcHora = Params._UpdateInstallTime.Length >= 5 ? Params._UpdateInstallTime.Substring(0, 5) : Params._UpdateInstallTime;
+            return "/Create /F /RL HIGHEST /SC DAILY /ST " + lcHora + " /TN \"" + _NombreTarea + "\" /TR \"\\\"" + lcActualizador + "\\\" \\\"" + Functions._AddRemoveBar(Params._Rutainstall) + "|AUTOMATICO\\\"\"";
+        }
+
+        public bool _Instalar()
+        {
+            NotificarProgreso("Programando la actualización automática (" + Params._UpdateModoInstall + ", " + Params._UpdateInstallTime + ") ...");
+            try
+            {
+                using (Process loProceso = Process.Start(new ProcessStartInfo("schtasks.exe", _ArgumentosTarea()) { UseShellExecute = false, CreateNoWindow = true }))
+                {
+                    loProceso.WaitForExit();
+                    if (loProceso.ExitCode != 0)
+                    {
+                        NotificarProgreso("No se ha podido programar la actualización automática (código " + loProceso.ExitCode + ").", true);
+                        return false;
+                    }
+                }
+                return true;
+            }
+            catch (Exception loEx)
+            {
+                NotificarProgreso("No se ha podido programar la actualización automática (" + loEx.Message + ").", true);
+                return false;
+            }
+        }
+    }
+}
