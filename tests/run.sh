@@ -2,6 +2,7 @@
 # Compila el programa y las pruebas y las pasa con el ejecutor de xunit bajo Mono y Xvfb.
 set -euo pipefail
 cd "$(dirname "$0")/.."
+bash stubs/registro-windows.sh
 dotnet build tests/Instalador.Tests/Instalador.Tests.csproj -nologo -v q
 RUNNER=$(find ~/.nuget/packages/xunit.runner.console/2.9.3/tools/net48 -name xunit.console.exe | head -1)
 export MONO_IOMAP=all

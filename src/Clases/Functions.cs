@@ -834,13 +834,13 @@ namespace Instalador.Clases
         }
 
         /// <summary>
-        /// El sistema es de la plataforma dada y de la versión mayor.menor dada o superior.
+        /// El sistema es de la plataforma dada y de la versión tnMajor (compilación tnMinor en adelante) o superior:
+        /// (Win32NT, 10, 1) es Windows 10 o Windows Server 2016 en adelante.
         /// </summary>
         public static bool _RequisitosVersionSO(PlatformID tePlatform, int tnMajor, int tnMinor)
         {
-            Version loVersion = VersionWindows();
             bool llWindows = Environment.OSVersion.Platform == tePlatform || Registry.LocalMachine.OpenSubKey(_cVersionWindowsKey) != null;
-            return llWindows && (loVersion.Major > tnMajor || (loVersion.Major == tnMajor && loVersion.Minor >= tnMinor));
+            return llWindows && VersionWindows() >= new Version(tnMajor, 0, tnMinor);
         }
 
         /// <summary>
@@ -848,7 +848,7 @@ namespace Instalador.Clases
         /// </summary>
         public static bool _RequisitivoVersionMinimaWindows()
         {
-            return _RequisitosVersionSO(PlatformID.Win32NT, 10, 0);
+            return _RequisitosVersionSO(PlatformID.Win32NT, 10, 1);
         }
 
         /// <summary>
