@@ -283,8 +283,9 @@ namespace Instalador.Clases
         }
 
         /// <summary>
-        /// Los procesos adicionales de este programa que tocan en esta actualización, en orden: los que se ejecutan siempre y
-        /// los de una versión posterior a la instalada y no posterior a la del paquete; los de la migración sólo al migrar.
+        /// Los procesos adicionales de este programa que tocan en esta actualización, en orden: los que se ejecutan siempre, los que
+        /// no son de una versión y los de una versión posterior a la instalada y no posterior a la del paquete; los de la migración
+        /// sólo al migrar.
         /// </summary>
         public static List<IProcesoAdicional> _ProcesosAdicionales(TipoProcesoAdicional teTipo)
         {
@@ -302,7 +303,7 @@ namespace Instalador.Clases
                     return loProceso;
                 })
                 .Where(x => x._TipoProceso == teTipo)
-                .Where(x => x._EjecutarSiempre || (int.TryParse(x._Version, out int lnVersion) && lnInstalada < lnVersion && lnVersion <= lnPaquete))
+                .Where(x => x._EjecutarSiempre || !int.TryParse(x._Version, out int lnVersion) || (lnInstalada < lnVersion && lnVersion <= lnPaquete))
                 .OrderBy(x => x._Orden).ThenBy(x => int.TryParse(x._Version, out int lnVersion) ? lnVersion : 0).ThenBy(x => x._Nombre)
                 .ToList();
         }

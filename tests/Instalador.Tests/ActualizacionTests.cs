@@ -1,0 +1,93 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using Instalador.Clases;
+using Instalador.Interfaces;
+using Xunit;
+
+namespace Instalador.Tests
+{
+    [Collection("Estado global")]
+    public class ActualizacionTests : IDisposable
+    {
+        private readonly string _cTerminal = Path.Combine(Path.GetTempPath(), "instalador-act-" + Guid.NewGuid().ToString("N"));
+
+        public ActualizacionTests()
+        {
+            Directory.CreateDirectory(_cTerminal);
+            Params._Rutaterminal = _cTerminal;
+            Params._AssemblyName = Params._FicheroActualizaExe;
+        }
+
+        public void Dispose()
+        {
+            Directory.Delete(_cTerminal, true);
+            Params._AssemblyName = "";
+            Params._versionInstalacion = "";
+            Params._versionCd = "";
+        }
+
+        [Fact]
+        public void SoloCorrenLosProcesosDeLasVersionesQueSeSaltanEnOrden()
+        {
+            Params._versionInstalacion = "50.7780.4";
+            Params._versionCd = "50.7850.0";
+
+            List<IProcesoAdicional> loProcesos = Actualizar._ProcesosAdicionales(TipoProcesoAdicional.PostProceso);
+
+            Assert.Equal(new[] { "ProcesoAsientosPredefinidos", "Version7790", "Version7800", "Version7820", "Version7840", "Version7850" }, loProcesos.Select(x => x._Nombre));
+            Assert.Equal("7840", loProcesos.Single(x => x._Nombre == "Version7840")._Version);
+            Assert.Empty(Actualizar._ProcesosAdicionales(TipoProcesoAdicional.PreProceso));
+        }
+
+        [Fact]
+        public void AlMigrarEntranLosProcesosDeLaMigracionPrimeroLosDeMenorOrden()
+        {
+            Params._AssemblyName = Params._NombreDTSExe + ".exe";
+            Params._versionInstalacion = "50.7870.0";
+            Params._versionCd = "50.7870.0";
+
+            List<IProcesoAdicional> loProcesos = Actualizar._ProcesosAdicionales(TipoProcesoAdicional.PostProceso);
+
+            Assert.Equal("ProcesoDTSPostDivisas", loProcesos[0]._Nombre);
+            Assert.Equal(-10, loProcesos[0]._Orden);
+            Assert.Contains(loProcesos, x => x._Nombre == "ProcesoDTSMultidivisaCompras");
+            Assert.DoesNotContain(loProcesos, x => x._Nombre.StartsWith("Version"));
+        }
+
+        [Fact]
+        public void LosIntentosFallidosSeCuentanHastaQueUnaActualizacionSaleBien()
+        {
+            GestionResultados loResultados = new GestionResultados();
+            Assert.Equal(0, loResultados._ObtenerIntentos());
+            loResultados._GuardarResultado(false);
+            loResultados._GuardarResultado(false);
+            loResultados._GuardarResultado(false);
+            Assert.Equal(3, loResultados._ObtenerIntentos());
+            loResultados._GuardarResultado(true);
+            Assert.Equal(0, loResultados._ObtenerIntentos());
+        }
+
+        [Theory]
+        [InlineData("50.7740.2", true)]
+        [InlineData("50.7740.3", false)]
+        [InlineData("50.7850.1", false)]
+        [InlineData("", false)]
+        public void LasInstalacionesAnterioresALa7740_3PasanPorLa7800(string tcVersion, bool tlAnterior)
+        {
+            Assert.Equal(tlAnterior, NoCompatible._VersionAnterior(tcVersion));
+        }
+
+        [Fact]
+        public void SinConexionLaCargaFallaConSuMotivo()
+        {
+            File.WriteAllText(Path.Combine(_cTerminal, "config.ini"), "[SERVIDOR]" + _cTerminal + "\n[COMUNES]COMU0001\n");
+            File.WriteAllText(Path.Combine(_cTerminal, "cfgclisrv.xml"), "<VFPData><cfgclisrv><comunes>COMU0001</comunes><user>Privolia</user><password>x</password><ip>127.0.0.1,1</ip></cfgclisrv></VFPData>");
+            Params._Rutaservidor = _cTerminal;
+
+            Assert.False(new Actualizar()._CargarInformacion());
+            Assert.Equal("No ha sido posible realizar la conexión con el servidor de datos.", main_s50._ErrorString);
+        }
+    }
+}
