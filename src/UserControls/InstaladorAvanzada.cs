@@ -6,7 +6,8 @@ namespace Instalador.UserControls
 {
     /// <summary>
     /// Subpágina de InstaladorModo: carpeta de instalación, instancia de SQL Server existente con la contraseña de sa
-    /// (vacía: autenticación de Windows) y la empresa de demostración.
+    /// (vacía: autenticación de Windows), la empresa de demostración y el calendario de la actualización automática
+    /// (LiveUpdate, que se guarda en Params al salir de la subpágina).
     /// </summary>
     public class InstaladorAvanzada : UserControl
     {
@@ -19,6 +20,12 @@ namespace Instalador.UserControls
         {
             InitializeComponent();
             _EmpresaDemo = Params._EmpresaDemo;
+            liveUpdate._Cargar();
+        }
+
+        private void InstaladorAvanzada_Leave(object sender, EventArgs e)
+        {
+            liveUpdate._CheckTime();
         }
 
         /// <summary>
@@ -42,6 +49,7 @@ namespace Instalador.UserControls
             this.lblPassword = new System.Windows.Forms.Label();
             this.txtPassword = new System.Windows.Forms.TextBox();
             this.chkEmpresaDemo = new System.Windows.Forms.CheckBox();
+            this.liveUpdate = new Instalador.UserControls.LiveUpdate();
             this.SuspendLayout();
             // 
             // lblRuta
@@ -100,6 +108,12 @@ namespace Instalador.UserControls
             this.chkEmpresaDemo.TabIndex = 3;
             this.chkEmpresaDemo.Text = "Instalar la empresa de demostración";
             // 
+            // liveUpdate
+            // 
+            this.liveUpdate.Location = new System.Drawing.Point(36, 275);
+            this.liveUpdate.Name = "liveUpdate";
+            this.liveUpdate.TabIndex = 4;
+            // 
             // InstaladorAvanzada
             // 
             this.Controls.Add(this.lblRuta);
@@ -109,7 +123,9 @@ namespace Instalador.UserControls
             this.Controls.Add(this.lblPassword);
             this.Controls.Add(this.txtPassword);
             this.Controls.Add(this.chkEmpresaDemo);
+            this.Controls.Add(this.liveUpdate);
             this.Name = "InstaladorAvanzada";
+            this.Leave += new System.EventHandler(this.InstaladorAvanzada_Leave);
             this.Size = new System.Drawing.Size(733, 566);
             this.ResumeLayout(false);
             this.PerformLayout();
@@ -122,5 +138,6 @@ namespace Instalador.UserControls
         private System.Windows.Forms.Label lblPassword;
         private System.Windows.Forms.TextBox txtPassword;
         private System.Windows.Forms.CheckBox chkEmpresaDemo;
+        private Instalador.UserControls.LiveUpdate liveUpdate;
     }
 }

@@ -59,20 +59,11 @@ namespace Instalador.UserControls
 
         private void InitializeComponent()
         {
-            this.lblTitulo = new System.Windows.Forms.Label();
             this.rbLicencia = new System.Windows.Forms.RadioButton();
             this.txtLicencia = new System.Windows.Forms.TextBox();
             this.rbDemo = new System.Windows.Forms.RadioButton();
             this.cmbSabor = new System.Windows.Forms.ComboBox();
             this.SuspendLayout();
-            // 
-            // lblTitulo
-            // 
-            this.lblTitulo.Font = new System.Drawing.Font("Segoe UI", 20.25F);
-            this.lblTitulo.Location = new System.Drawing.Point(35, 47);
-            this.lblTitulo.Name = "lblTitulo";
-            this.lblTitulo.Size = new System.Drawing.Size(619, 37);
-            this.lblTitulo.Text = "Modo de instalación";
             // 
             // rbLicencia
             // 
@@ -112,7 +103,6 @@ namespace Instalador.UserControls
             // 
             // InstaladorLicencia
             // 
-            this.Controls.Add(this.lblTitulo);
             this.Controls.Add(this.rbLicencia);
             this.Controls.Add(this.txtLicencia);
             this.Controls.Add(this.rbDemo);
@@ -123,7 +113,6 @@ namespace Instalador.UserControls
             this.PerformLayout();
         }
 
-        private System.Windows.Forms.Label lblTitulo;
         private System.Windows.Forms.RadioButton rbLicencia;
         private System.Windows.Forms.TextBox txtLicencia;
         private System.Windows.Forms.RadioButton rbDemo;
