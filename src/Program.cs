@@ -14,16 +14,32 @@ namespace Instalador
         /// </summary>
         public const string _ArgumentoDemo = "/DEMO";
 
+        public enum Rol { Instalacion, Actualizacion, Migracion, Demo }
+
         /// <summary>
-        /// El nombre del ejecutable decide el asistente: instalación, actualización o migración.
+        /// El nombre del ejecutable (Params._AssemblyName) decide el asistente; /DEMO delante pide el paquete de la demo.
         /// </summary>
+        public static Rol _Rol(string[] args)
+        {
+            if (args.Length > 0 && args[0].ToUpper() == _ArgumentoDemo)
+            {
+                return Rol.Demo;
+            }
+            if (Params._AssemblyTipo == TipoProceso.Instalar)
+            {
+                return Rol.Instalacion;
+            }
+            return Params._TipoAplicacionActualizacion == TipoAplicacionActualizacion.Zallavia ? Rol.Migracion : Rol.Actualizacion;
+        }
+
         [STAThread]
         private static void Main(string[] args)
         {
             Params._CargarAssemblys();
             Params._AssemblyName = Path.GetFileName(Application.ExecutablePath);
 
-            if (args.Length > 0 && args[0].ToUpper() == _ArgumentoDemo)
+            Rol leRol = _Rol(args);
+            if (leRol == Rol.Demo)
             {
                 new Demo()._CrearDemo(args.Skip(1).ToArray());
                 return;
@@ -33,21 +49,14 @@ namespace Instalador
             {
                 args = args.Skip(1).ToArray();
             }
-            else if ((Params._AssemblyTipo == TipoProceso.Instalar ? (Update)new UpdateInstalador() : new UpdateActualizador()).CheckUpdate(args))
+            else if ((leRol == Rol.Instalacion ? (Update)new UpdateInstalador() : new UpdateActualizador()).CheckUpdate(args))
             {
                 return;
             }
 
             Application.EnableVisualStyles();
             Application.SetCompatibleTextRenderingDefault(false);
-            if (Params._AssemblyTipo == TipoProceso.Instalar)
-            {
-                Application.Run(new frmInstaladorAsistente(args));
-            }
-            else
-            {
-                Application.Run(new frmActuaAsistente(args));
-            }
+            Application.Run(leRol == Rol.Instalacion ? (Form)new frmInstaladorAsistente(args) : new frmActuaAsistente(args));
         }
     }
 }

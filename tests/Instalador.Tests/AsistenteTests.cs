@@ -1,3 +1,4 @@
+using System.Linq;
 using System.Windows.Forms;
 using Instalador.Clases;
 using Instalador.Forms;
@@ -52,6 +53,46 @@ namespace Instalador.Tests
             loCarpeta._Text = "/tmp/privolia";
             Assert.Equal(1, lnAvisos);
             Assert.Equal("/tmp/privolia", lcRuta);
+        }
+    }
+}
+
+namespace Instalador.Tests
+{
+    [Collection("Estado global")]
+    public class PasosAsistenteTests
+    {
+        private static void Esperar(System.Func<bool> tfCondicion)
+        {
+            System.DateTime ldLimite = System.DateTime.Now.AddSeconds(20);
+            while (!tfCondicion() && System.DateTime.Now < ldLimite)
+            {
+                Application.DoEvents();
+                System.Threading.Thread.Sleep(20);
+            }
+        }
+
+        [Fact]
+        public void ElPasoActualTrabajaYLosAnterioresQuedanTerminados()
+        {
+            Params._AssemblyName = Params._FicheroInstalarExe;
+            Params._Automatic = false;
+            using (Instalador.Forms.frmInstaladorAsistente loAsistente = new Instalador.Forms.frmInstaladorAsistente())
+            {
+                loAsistente.Show();
+                Esperar(() => loAsistente._ListaPaginas[0]._ControlPagina != null);
+                Assert.Equal(PasoWizard.Estado.Trabajando, loAsistente._ListaPaginas[0]._Paso._Estado);
+                Assert.All(loAsistente._ListaPaginas.Skip(1), x => Assert.Equal(PasoWizard.Estado.Pendiente, x._Paso._Estado));
+
+                ((InstaladorWelcome)loAsistente._ListaPaginas[0]._ControlPagina).chCondiciones.Checked = true;
+                RecursosTests.Campo<Button>(loAsistente, "ewBtSiguiente").PerformClick();
+                Esperar(() => loAsistente._ListaPaginas[1]._Paso._Estado == PasoWizard.Estado.Trabajando);
+
+                Assert.Equal(PasoWizard.Estado.Terminado, loAsistente._ListaPaginas[0]._Paso._Estado);
+                Assert.Equal(PasoWizard.Estado.Trabajando, loAsistente._ListaPaginas[1]._Paso._Estado);
+                Assert.Equal(PasoWizard.Estado.Pendiente, loAsistente._ListaPaginas[2]._Paso._Estado);
+                loAsistente.Hide();
+            }
         }
     }
 }

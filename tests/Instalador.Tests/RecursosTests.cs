@@ -12,7 +12,15 @@ namespace Instalador.Tests
     {
         internal static T Campo<T>(object toObjeto, string tcNombre)
         {
-            return (T)toObjeto.GetType().GetField(tcNombre, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).GetValue(toObjeto);
+            for (Type loTipo = toObjeto.GetType(); loTipo != null; loTipo = loTipo.BaseType)
+            {
+                FieldInfo loCampo = loTipo.GetField(tcNombre, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public);
+                if (loCampo != null)
+                {
+                    return (T)loCampo.GetValue(toObjeto);
+                }
+            }
+            throw new MissingFieldException(tcNombre);
         }
 
         [Theory]
