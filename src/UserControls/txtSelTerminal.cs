@@ -119,6 +119,8 @@ namespace Instalador.UserControls
         private void CargarTerminalesCarpeta(string tcDesktop)
         {
             string lnkFichero, lcRuta;
+            // A desktop the system does not have (Mono has no common desktop) holds no shortcuts.
+            if (!Directory.Exists(tcDesktop)) return;
             // Only shortcuts to this executable count; the name depends on the application type
             // being updated.
             string lcExe = (Params._TipoAplicacionActualizacion== TipoAplicacionActualizacion.Privolia?"privolia.exe":"zallavia.exe");
