@@ -79,6 +79,18 @@ namespace Instalador.Tests
             Assert.Equal(tlAnterior, NoCompatible._VersionAnterior(tcVersion));
         }
 
+        [Theory]
+        [InlineData("2026.1.0.5", "2026.1.0.6", true)]
+        [InlineData("2026.1.2.0", "2026.2.0.0", true)]
+        [InlineData("2026.2.0.0", "2026.1.9.9", false)]
+        [InlineData("2026.1.0.5", "2026.1.0.5", false)]
+        [InlineData("50.7870.1.0", "2026.1.0.0", true)]
+        public void LaAutoactualizacionSoloBajaUnaVersionMasNueva(string tcLocal, string tcServidor, bool tlNueva)
+        {
+            System.Reflection.MethodInfo loComparar = typeof(Update).GetMethod("CompareVersion", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance);
+            Assert.Equal(tlNueva, loComparar.Invoke(new UpdateActualizador(), new object[] { tcLocal.Split('.'), tcServidor.Split('.') }));
+        }
+
         [Fact]
         public void SinConexionLaCargaFallaConSuMotivo()
         {

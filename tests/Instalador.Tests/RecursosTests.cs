@@ -27,6 +27,8 @@ namespace Instalador.Tests
         [InlineData("Instalador.Forms.frmMessageNoServiciosNoCompatible", false)]
         [InlineData("Instalador.Forms.frmMessageServiciosNoCompatible", false)]
         [InlineData("Instalador.Forms.frmMessageOfflineNoCompatible", true)]
+        [InlineData("Instalador.Forms.frmMessageSoloServiciosNoCompatible", true)]
+        [InlineData("Instalador.Forms.frmMessageVersion", false)]
         [InlineData("Instalador.DTS.Forms.frmRestorePass", false)]
         public void LosDialogosCarganSusRecursos(string tcForm, bool tlParrafo)
         {
