@@ -214,12 +214,14 @@ namespace Instalador.Clases
 
         /// <summary>
         /// Restaura las bases de datos de referencia del paquete (datos\backup.zip) y copia a cada base de datos de cada grupo
-        /// el contenido de las tablas de referencia; las tablas copiadas quedan registradas en ZALLAVIASYS.acttables.
+        /// el contenido de las tablas que han cambiado respecto a su referencia según ZALLAVIASYS.acttables; las tablas
+        /// copiadas quedan registradas allí.
         /// </summary>
         private bool ActualizarBasesDatos()
         {
             Dictionary<string, string> loReferencias = new Dictionary<string, string>();
-            if (!_RestaurarCopias(Path.Combine(Params._Rutainstall, "datos", "backup.zip"), x => x == "ZALLAVIASYS" ? null : x + "_ACT", loReferencias))
+            Dictionary<string, string> loOriginales = new Dictionary<string, string>();
+            if (!_RestaurarCopias(Path.Combine(Params._Rutainstall, "datos", "backup.zip"), x => x == "ZALLAVIASYS" ? null : x + "_ACT", loReferencias, loOriginales))
             {
                 return false;
             }
@@ -233,17 +235,40 @@ namespace Instalador.Clases
                         continue;
                     }
                     loBd._bdOrigen = lcOrigen;
-                    GestionCopiadoTablas loCopia = new GestionCopiadoTablas(loBd, lcOrigen, new List<Tabla>(), loGrupo);
+                    loBd._listTablasCambios = _TablasCambiadas(loOriginales[lcAlias], loBd._bd);
+                    GestionCopiadoTablas loCopia = new GestionCopiadoTablas(loBd, lcOrigen, loBd._listTablasCambios.Where(x => x._Contenido).ToList(), loGrupo);
                     ReenviarEventos(loCopia);
                     loCopia._CopiarContenidoTablas();
-                    new VerificarTablas()._UpdateSageSYSTabla(loBd._bd, loCopia._ListaTablas);
+                    loCopia._CopiarContenidoTablasFinales();
+                    new VerificarTablas()._UpdateSageSYSTabla(loBd._bd, loBd._listTablasCambios);
                 }
             }
-            foreach (string lcReferencia in loReferencias.Values)
+            foreach (string lcReferencia in loReferencias.Where(x => x.Key != "EJERCICIO").Select(x => x.Value))
             {
                 DB.SQLExec("drop database [" + lcReferencia + "]");
             }
             return true;
+        }
+
+        /// <summary>
+        /// Tablas de la referencia cuya estructura, índices o contenido no son los registrados para la base de datos.
+        /// </summary>
+        public static List<Tabla> _TablasCambiadas(string tcReferencia, string tcBd)
+        {
+            string lcActTables = DB.SQLDatabaseReal("ZALLAVIASYS", "acttables");
+            string lcSql = "select a.tabla, @destino as dbreal, " +
+                           "cast(case when b.tabla is null or a.estructura <> b.estructura then 1 else 0 end as bit) as estructura, " +
+                           "cast(case when b.tabla is null or a.indices <> b.indices then 1 else 0 end as bit) as indices, " +
+                           "cast(case when b.tabla is null or a.contenido <> b.contenido then 1 else 0 end as bit) as contenido, " +
+                           "cast(case when b.tabla is null then 1 else 0 end as bit) as nueva, " +
+                           "a.estructura as new_estructura, a.indices as new_indices, a.contenido as new_contenido, a.modified as new_modified " +
+                           "from " + lcActTables + " a left join " + lcActTables + " b on a.tabla = b.tabla and upper(b.dbreal) = upper(@destino) " +
+                           "where upper(a.dbreal) = upper(@referencia) and (b.tabla is null or a.estructura <> b.estructura or a.indices <> b.indices or a.contenido <> b.contenido)";
+            DataTable ldt = new DataTable();
+            DB.SQLExecParams(lcSql, ref ldt, new List<DB.QueryParams> { new DB.QueryParams("@destino", tcBd, SqlDbType.VarChar), new DB.QueryParams("@referencia", tcReferencia, SqlDbType.VarChar) });
+            List<Tabla> loTablas = ldt.AsEnumerable().Select(x => new Tabla(x)).ToList();
+            Functions._DisposeDatatable(ldt);
+            return loTablas;
         }
 
         private bool ActualizarAddons()

@@ -105,9 +105,10 @@ namespace Instalador.ClasesInstalar
 
         /// <summary>
         /// Restaura las copias de un paquete con el nombre que da tfNombre a cada alias (null: no se restaura).
-        /// tdicBds recibe alias y base de datos restaurada, y EJERCICIO el ejercicio del paquete.
+        /// tdicBds recibe alias y base de datos restaurada, y EJERCICIO el ejercicio del paquete; tdicOriginales, alias y
+        /// nombre de la base de datos en el paquete.
         /// </summary>
-        protected bool _RestaurarCopias(string tcZip, Func<string, string> tfNombre, Dictionary<string, string> tdicBds)
+        protected bool _RestaurarCopias(string tcZip, Func<string, string> tfNombre, Dictionary<string, string> tdicBds, Dictionary<string, string> tdicOriginales = null)
         {
             if (!File.Exists(tcZip))
             {
@@ -138,6 +139,10 @@ namespace Instalador.ClasesInstalar
                     break;
                 }
                 tdicBds[loBd.Key] = lcNueva;
+                if (tdicOriginales != null)
+                {
+                    tdicOriginales[loBd.Key] = loBd.Value;
+                }
             }
             Functions._EliminarCarpeta(lcTemporal);
             return llOk;
