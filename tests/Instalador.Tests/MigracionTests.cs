@@ -51,6 +51,32 @@ namespace Instalador.Tests
         }
 
         [Fact]
+        public void LaPaginaDeValidacionListaLasFilasConSuIconoYLasFiltra()
+        {
+            using (System.Windows.Forms.Form loForm = new System.Windows.Forms.Form())
+            {
+                Instalador.UserControls.ActuaDTSValidacion loPagina = new Instalador.UserControls.ActuaDTSValidacion();
+                loForm.Controls.Add(loPagina);
+                loForm.Show();
+                loPagina._Load();
+                System.Windows.Forms.DataGridView loGrid = RecursosTests.Campo<System.Windows.Forms.DataGridView>(loPagina, "ewgridValidaciones");
+                int lnTodas = loGrid.Rows.Count;
+                Assert.True(lnTodas >= 3);
+                Assert.All(loGrid.Rows.Cast<System.Windows.Forms.DataGridViewRow>(), x => Assert.NotNull(x.Cells[0].Value));
+
+                System.Windows.Forms.ComboBox loEstado = RecursosTests.Campo<System.Windows.Forms.ComboBox>(RecursosTests.Campo<object>(loPagina, "filtroIncidencias"), "ewcomboboxTipoEstado");
+                ProcesosActuaDTSController loControlador = RecursosTests.Campo<ProcesosActuaDTSController>(loPagina, "_oProcesosActuaDTSController");
+                Assert.Equal(loControlador._EstadoProcesos.Count, lnTodas);
+                foreach (EstadoValidacion leEstado in new[] { EstadoValidacion.Aviso, EstadoValidacion.Error })
+                {
+                    loEstado.SelectedItem = leEstado.ToString();
+                    Assert.Equal(loControlador._EstadoProcesos.Count(x => x._EstadoValidacion == leEstado), loGrid.Rows.Count);
+                }
+                loForm.Hide();
+            }
+        }
+
+        [Fact]
         public void UnErrorSiempreBloqueaYUnAvisoHastaQueSeMarca()
         {
             ProcesosActuaDTSController loControlador = new ProcesosActuaDTSController();
