@@ -32,6 +32,21 @@ namespace Instalador
             return Params._TipoAplicacionActualizacion == TipoAplicacionActualizacion.Zallavia ? Rol.Migracion : Rol.Actualizacion;
         }
 
+        /// <summary>
+        /// Quita el "noupdate" que Update.LaunchProgram pone delante de los argumentos al relanzar el exe
+        /// ("noupdate|arg1|arg2" o "noupdate" suelto); tlNoUpdate dice si estaba.
+        /// </summary>
+        public static string[] _SinNoUpdate(string[] args, out bool tlNoUpdate)
+        {
+            tlNoUpdate = args.Length > 0 && args[0].StartsWith("noupdate", StringComparison.OrdinalIgnoreCase);
+            if (!tlNoUpdate)
+            {
+                return args;
+            }
+            string lcResto = args[0].Substring("noupdate".Length).TrimStart('|');
+            return (lcResto == "" ? new string[0] : new[] { lcResto }).Concat(args.Skip(1)).ToArray();
+        }
+
         [STAThread]
         private static void Main(string[] args)
         {
@@ -45,11 +60,8 @@ namespace Instalador
                 return;
             }
 
-            if (args.Length > 0 && args[0].ToLower() == "noupdate")
-            {
-                args = args.Skip(1).ToArray();
-            }
-            else if ((leRol == Rol.Instalacion ? (Update)new UpdateInstalador() : new UpdateActualizador()).CheckUpdate(args))
+            args = _SinNoUpdate(args, out bool llNoUpdate);
+            if (!llNoUpdate && (leRol == Rol.Instalacion ? (Update)new UpdateInstalador() : new UpdateActualizador()).CheckUpdate(args))
             {
                 return;
             }

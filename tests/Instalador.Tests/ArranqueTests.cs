@@ -26,6 +26,16 @@ namespace Instalador.Tests
         }
 
         [Fact]
+        public void ElRelanzamientoTrasAutoactualizarseQuitaElNoUpdate()
+        {
+            Assert.Equal(new[] { "/INSTALAR|c:\\auto.xml" }, Program._SinNoUpdate(new[] { "noupdate|/INSTALAR|c:\\auto.xml" }, out bool llNoUpdate));
+            Assert.True(llNoUpdate);
+            Assert.Empty(Program._SinNoUpdate(new[] { "noupdate" }, out llNoUpdate));
+            Assert.Equal(new[] { "c:\\setup|AUTOMATICO" }, Program._SinNoUpdate(new[] { "c:\\setup|AUTOMATICO" }, out llNoUpdate));
+            Assert.False(llNoUpdate);
+        }
+
+        [Fact]
         public void LaDemoSinServidorSeParaEnLaConexionConSuLog()
         {
             string lcTerminal = Path.Combine(Path.GetTempPath(), "instalador-demo-" + Guid.NewGuid().ToString("N"));
