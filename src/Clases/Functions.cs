@@ -523,13 +523,15 @@ namespace Instalador.Clases
         }
 
         /// <summary>
-        /// Guarda en el install.ini del terminal las rutas y la base de datos de la última instalación.
+        /// Guarda en el install.ini del terminal las rutas, la base de datos y el soporte ([rutacd], que lee el actualizador)
+        /// de la última instalación.
         /// </summary>
         public static bool _CreateLastInstallation(string tcRutaServidor, string tcRutaTerminal, string tcBdComunes)
         {
             return GuardarConfigIni("[rutaservidor]", tcRutaServidor, tcRutaTerminal, Params._FileInterno)
                 && GuardarConfigIni("[rutaterminal]", tcRutaTerminal, tcRutaTerminal, Params._FileInterno)
-                && GuardarConfigIni("[comunes]", tcBdComunes, tcRutaTerminal, Params._FileInterno);
+                && GuardarConfigIni("[comunes]", tcBdComunes, tcRutaTerminal, Params._FileInterno)
+                && GuardarConfigIni("[rutacd]", Params._Rutainstall, tcRutaTerminal, Params._FileInterno);
         }
 
         /// <summary>
