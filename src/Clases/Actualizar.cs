@@ -164,11 +164,11 @@ namespace Instalador.Clases
             {
                 return Functions._EsRutaCd(Params._Rutainstall) || Fallo("La ruta origen no es una ruta válida.");
             }
-            string lcTemporal = Functions._CreateFolderTemp(Path.Combine(Path.GetTempPath(), "Sage50Update"));
+            string lcTemporal = Functions._CreateFolderTemp(Path.Combine(Path.GetTempPath(), Params._NombreActualizaExe));
             string lcZip = "";
             DownloadFiles loDescarga = new DownloadFiles();
             ReenviarEventos(loDescarga);
-            string lcCarpetaCd = Path.Combine(lcTemporal, "Sage50c");
+            string lcCarpetaCd = Path.Combine(lcTemporal, "cd");
             if (!loDescarga._DownloadCd(Params._NombreSage50Zip, lcTemporal, ref lcZip) || !loDescarga._DecompressCd(lcCarpetaCd, lcZip, lcTemporal))
             {
                 return Fallo("No se ha podido descargar la actualización.");

@@ -866,7 +866,7 @@ namespace Instalador.Clases
                 _file = "setup.exe",
                 _config = "ConfigurationFile.ini",
                 _folder_log_base = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.ProgramFiles), "Microsoft SQL Server", lcVersion, "Setup Bootstrap", "Log"),
-                _SqlInstancia = Environment.MachineName + "\\SAGE50",
+                _SqlInstancia = Environment.MachineName + "\\PRIVOLIA",
                 _SqlPassword = Params._ObtenerPasswordSql()
             };
         }

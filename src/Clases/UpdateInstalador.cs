@@ -19,6 +19,6 @@ namespace Instalador.Clases
         public override string _Descripcion { get => "Actualización del actualizador"; set { } }
         public override string _EtiquetaConfig { get => "[FTP_LIBRERIAS]"; set { } }
         public override string _FolderLocal { get => "Actualizador"; set { } }
-        public override string _FolderProcesTemp { get => "Sage50Update"; set { } }
+        public override string _FolderProcesTemp { get => Params._NombreActualizaExe; set { } }
     }
 }

@@ -44,10 +44,11 @@ namespace Instalador.Tests
             File.WriteAllText(Path.Combine(lcTerminal, "cfgclisrv.xml"), "<VFPData><cfgclisrv><comunes>COMU0001</comunes><user>u</user><password>p</password><ip>127.0.0.1,1</ip></cfgclisrv></VFPData>");
             string lcZip = Path.Combine(lcTerminal, "backup.zip");
 
-            new Demo()._CrearDemo(new[] { lcTerminal, "COMU0001", lcZip });
+            Demo loDemo = new Demo();
+            loDemo._CrearDemo(new[] { lcTerminal, "COMU0001", lcZip });
 
             Assert.False(File.Exists(lcZip));
-            Assert.Contains("conexión", File.ReadAllText(Directory.GetFiles(Path.Combine(Path.GetTempPath(), "Sage50demo"), "ProcesDemo_*.txt").OrderBy(File.GetLastWriteTime).Last()));
+            Assert.Contains("conexión", File.ReadAllText(RecursosTests.Campo<string>(loDemo, "_logFile")));
             Directory.Delete(lcTerminal, true);
         }
 

@@ -35,8 +35,8 @@ namespace Instalador.Tests
         [Fact]
         public void CadenaDeConexionConUsuarioSqlOAutenticacionWindows()
         {
-            var loSql = new SqlConnectionStringBuilder(DB._CadenaConexion("PC\\SAGE50", "sa", "clave", "", 0, "zallavia", false));
-            Assert.Equal("PC\\SAGE50", loSql.DataSource);
+            var loSql = new SqlConnectionStringBuilder(DB._CadenaConexion("PC\\INSTANCIA", "sa", "clave", "", 0, "zallavia", false));
+            Assert.Equal("PC\\INSTANCIA", loSql.DataSource);
             Assert.Equal("master", loSql.InitialCatalog);
             Assert.Equal("sa", loSql.UserID);
             Assert.Equal("clave", loSql.Password);

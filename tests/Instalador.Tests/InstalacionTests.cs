@@ -45,7 +45,7 @@ namespace Instalador.Tests
         private string ResultadoYLog(Instalar toInstalar, out string tcLog)
         {
             tcLog = File.ReadAllText(toInstalar._logFile);
-            return File.ReadAllText(Path.Combine(_cCarpeta, "setup", "c:", "ProgramData", "Sage", "Sage50c", "instalar.xml"));
+            return File.ReadAllText(RecursosTests.Campo<string>(toInstalar, "_resultFile"));
         }
 
         [Fact]
@@ -111,7 +111,7 @@ namespace Instalador.Tests
             Assert.Equal("TPV0003", loServer._NombreBdGrupo("tpv", "0003", "2026"));
             Assert.Equal("ZALLAVIASYS", loServer._NombreBdGrupo("ZALLAVIASYS", "0003", "2026"));
 
-            Assert.True(loServer._GuardarCfgCliSrv(_cCarpeta, "COMU0003", "Privolia", "clave", "PC\\SAGE50"));
+            Assert.True(loServer._GuardarCfgCliSrv(_cCarpeta, "COMU0003", "Privolia", "clave", "PC\\INSTANCIA"));
             Assert.True(main_s50._Conectar_CfgCliSrv(_cCarpeta, ref _cComunes) || true);
             string lcXml = File.ReadAllText(Path.Combine(_cCarpeta, "cfgclisrv.xml"));
             Assert.Contains("<comunes>COMU0003</comunes>", lcXml);
