@@ -8,7 +8,7 @@ namespace Instalador.Clases
         public override string _Descripcion { get => "Actualización del instalador"; set { } }
         public override string _EtiquetaConfig { get => "[ftpcarpeta]"; set { } }
         public override string _FolderLocal { get => "Instalador"; set { } }
-        public override string _FolderProcesTemp { get => "Sage50Install"; set { } }
+        public override string _FolderProcesTemp { get => Params._NombreInstalarExe; set { } }
     }
 
     /// <summary>

@@ -115,7 +115,7 @@ namespace Instalador.ClasesInstalar
                 NotificarError("No existe el paquete de bases de datos " + tcZip + ".");
                 return false;
             }
-            string lcTemporal = Functions._CreateFolderTemp(Path.Combine(Path.GetTempPath(), "Sage50Install", Path.GetRandomFileName()));
+            string lcTemporal = Functions._CreateFolderTemp(Path.Combine(Path.GetTempPath(), Path.GetRandomFileName()));
             if (!Functions._Decompress_IC(lcTemporal, tcZip, lcTemporal) || !File.Exists(Path.Combine(lcTemporal, _FicheroCopia)))
             {
                 NotificarError("No se ha podido descomprimir el paquete de bases de datos " + tcZip + " (" + Functions._MsgError + ").");
