@@ -241,15 +241,12 @@ namespace Instalador.Clases
 
         public static bool SQLExec(string tcSql, out int tnAfectados)
         {
-            tnAfectados = 0;
-            return Ejecutar(() => { using (SqlCommand loCmd = Comando(tcSql, 0)) { return loCmd.ExecuteNonQuery(); } }, out tnAfectados);
+            return NoConsulta(tcSql, null, out tnAfectados);
         }
 
         public static bool SQLExec(string tcSql, ref DataTable tdtResult, int tnTimeOut = 0, bool tlMensaje = false)
         {
-            DataTable ldt = tdtResult ?? new DataTable();
-            bool llOk = Ejecutar(() => { using (SqlCommand loCmd = Comando(tcSql, tnTimeOut)) { ldt.Clear(); return new SqlDataAdapter(loCmd).Fill(ldt); } }, out int lnFilas);
-            tdtResult = ldt;
+            bool llOk = Consulta(tcSql, ref tdtResult, tnTimeOut, null);
             if (!llOk && tlMensaje)
             {
                 Functions._MessageBox(Error_Message, "", System.Windows.Forms.MessageBoxButtons.OK, System.Windows.Forms.MessageBoxIcon.Error);
@@ -259,13 +256,26 @@ namespace Instalador.Clases
 
         public static bool SQLExecParams(string tcSql, List<QueryParams> toParams)
         {
-            return Ejecutar(() => { using (SqlCommand loCmd = Comando(tcSql, 0, toParams)) { return loCmd.ExecuteNonQuery(); } }, out int lnAfectados);
+            return NoConsulta(tcSql, toParams, out int lnAfectados);
         }
 
         public static bool SQLExecParams(string tcSql, ref DataTable tdtResult, List<QueryParams> toParams)
         {
+            return Consulta(tcSql, ref tdtResult, 0, toParams);
+        }
+
+        private static bool NoConsulta(string tcSql, List<QueryParams> toParams, out int tnAfectados)
+        {
+            return Ejecutar(() => { using (SqlCommand loCmd = Comando(tcSql, 0, toParams)) { return loCmd.ExecuteNonQuery(); } }, out tnAfectados);
+        }
+
+        /// <summary>
+        /// Llena la tabla (una nueva si no se da) con el resultado de la consulta.
+        /// </summary>
+        private static bool Consulta(string tcSql, ref DataTable tdtResult, int tnTimeOut, List<QueryParams> toParams)
+        {
             DataTable ldt = tdtResult ?? new DataTable();
-            bool llOk = Ejecutar(() => { using (SqlCommand loCmd = Comando(tcSql, 0, toParams)) { ldt.Clear(); return new SqlDataAdapter(loCmd).Fill(ldt); } }, out int lnFilas);
+            bool llOk = Ejecutar(() => { using (SqlCommand loCmd = Comando(tcSql, tnTimeOut, toParams)) { ldt.Clear(); return new SqlDataAdapter(loCmd).Fill(ldt); } }, out int lnFilas);
             tdtResult = ldt;
             return llOk;
         }

@@ -662,7 +662,10 @@ namespace Instalador.Clases
             }
         }
 
-        private static bool Ejecutar(string tcFile, string tcArgs, string tcCarpeta, out int tnSalida)
+        /// <summary>
+        /// Ejecuta un programa y espera a que termine; tnSalida es su código de salida. Falso (y el motivo en _MsgError) si no arranca.
+        /// </summary>
+        public static bool _EjecutarProceso(string tcFile, string tcArgs, string tcCarpeta, out int tnSalida)
         {
             tnSalida = -1;
             try
@@ -692,7 +695,7 @@ namespace Instalador.Clases
         public static bool _Execute(string tcFile, string tcArgs, string tcInput)
         {
             string lcMsi = Path.Combine(tcFile, tcArgs);
-            if (!Ejecutar("msiexec", "/i \"" + lcMsi + "\"" + tcInput, tcFile, out int lnSalida))
+            if (!_EjecutarProceso("msiexec", "/i \"" + lcMsi + "\"" + tcInput, tcFile, out int lnSalida))
             {
                 return false;
             }
@@ -720,7 +723,7 @@ namespace Instalador.Clases
 
         public static bool _LaunchInstal(string tcFile, string tcArgs)
         {
-            if (!Ejecutar(tcFile, tcArgs, Path.GetDirectoryName(tcFile), out int lnSalida))
+            if (!_EjecutarProceso(tcFile, tcArgs, Path.GetDirectoryName(tcFile), out int lnSalida))
             {
                 return false;
             }
@@ -738,12 +741,12 @@ namespace Instalador.Clases
         public static bool _Powershell(string tcRuta)
         {
             string lcOrden = "-NoProfile -ExecutionPolicy Bypass -Command \"Get-ChildItem -LiteralPath '" + tcRuta + "' -Recurse | Unblock-File\"";
-            return Ejecutar("powershell.exe", lcOrden, "", out int lnSalida) && lnSalida == 0;
+            return _EjecutarProceso("powershell.exe", lcOrden, "", out int lnSalida) && lnSalida == 0;
         }
 
         public static bool _UninstallMSI(string tcTag)
         {
-            return Ejecutar("msiexec", "/x " + tcTag + " /qn /norestart", "", out int lnSalida) && lnSalida == 0;
+            return _EjecutarProceso("msiexec", "/x " + tcTag + " /qn /norestart", "", out int lnSalida) && lnSalida == 0;
         }
 
         /// <summary>

@@ -35,9 +35,6 @@ namespace Instalador.Clases
             }
         }
 
-        public int _Valor => _oBarra.Value;
-        public string _Texto => _oTexto.Text;
-
         private void Ejecutar(Action toAccion)
         {
             if (_oForm.IsHandleCreated && _oForm.InvokeRequired)

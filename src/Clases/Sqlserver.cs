@@ -1,6 +1,5 @@
 using System;
 using System.ComponentModel;
-using System.Diagnostics;
 using System.IO;
 
 namespace Instalador.Clases
@@ -41,15 +40,6 @@ namespace Instalador.Clases
             _Mostrar_Progreso_Async?.Invoke(tcMensaje);
         }
 
-        private int Ejecutar(string tcFile, string tcArgs)
-        {
-            using (Process loProceso = Process.Start(new ProcessStartInfo(tcFile, tcArgs) { UseShellExecute = false, CreateNoWindow = true, WorkingDirectory = Path.GetDirectoryName(tcFile) ?? "" }))
-            {
-                loProceso.WaitForExit();
-                return loProceso.ExitCode;
-            }
-        }
-
         /// <summary>
         /// Instala la instancia con autenticación mixta y la contraseña de sa de _Params; el log del programa
         /// de instalación queda en Params._LogInstalSql.
@@ -74,18 +64,14 @@ namespace Instalador.Clases
             Params._LogInstalSql = Path.Combine(_Params._folder_log_base, "Summary.txt");
 
             Progreso("Instalando " + Functions._VersionSqlserverNombre(_TipoSqlserver) + " (instancia " + _Params._SqlInstancia + ") ...");
-            try
+            if (!Functions._EjecutarProceso(lcSetup, lcArgs, Path.GetDirectoryName(lcSetup), out int lnSalida))
             {
-                int lnSalida = Ejecutar(lcSetup, lcArgs);
-                if (lnSalida != 0 && lnSalida != 3010)
-                {
-                    _MsgError = "La instalación de SQL Server ha terminado con el código " + lnSalida + ". Consulte el log " + Params._LogInstalSql + ".";
-                    return false;
-                }
+                _MsgError = "No se ha podido ejecutar la instalación de SQL Server (" + Functions._MsgError + ").";
+                return false;
             }
-            catch (Exception loEx)
+            if (lnSalida != 0 && lnSalida != 3010)
             {
-                _MsgError = "No se ha podido ejecutar la instalación de SQL Server (" + loEx.Message + ").";
+                _MsgError = "La instalación de SQL Server ha terminado con el código " + lnSalida + ". Consulte el log " + Params._LogInstalSql + ".";
                 return false;
             }
             Progreso("Instalado " + Functions._VersionSqlserverNombre(_TipoSqlserver) + ".");
@@ -102,22 +88,19 @@ namespace Instalador.Clases
             {
                 Progreso("Activando la característica de Windows " + tcCaracteristica + " ...");
             }
-            try
+            string lcDism = Path.Combine(Environment.SystemDirectory, "dism.exe");
+            if (!Functions._EjecutarProceso(lcDism, "/online /enable-feature /featurename:" + tcCaracteristica + " /all /norestart /quiet", "", out int lnSalida))
             {
-                int lnSalida = Ejecutar(Path.Combine(Environment.SystemDirectory, "dism.exe"), "/online /enable-feature /featurename:" + tcCaracteristica + " /all /norestart /quiet");
-                tlRestart = lnSalida == 3010;
-                if (lnSalida != 0 && lnSalida != 3010)
-                {
-                    _MsgError = "No se ha podido activar la característica de Windows " + tcCaracteristica + " (código " + lnSalida + ").";
-                    return false;
-                }
-                return true;
-            }
-            catch (Exception loEx)
-            {
-                _MsgError = "No se ha podido activar la característica de Windows " + tcCaracteristica + " (" + loEx.Message + ").";
+                _MsgError = "No se ha podido activar la característica de Windows " + tcCaracteristica + " (" + Functions._MsgError + ").";
                 return false;
             }
+            tlRestart = lnSalida == 3010;
+            if (lnSalida != 0 && lnSalida != 3010)
+            {
+                _MsgError = "No se ha podido activar la característica de Windows " + tcCaracteristica + " (código " + lnSalida + ").";
+                return false;
+            }
+            return true;
         }
 
         /// <summary>

@@ -30,14 +30,6 @@ namespace Instalador.Clases
         }
 
         /// <summary>
-        /// Error que detiene el paso.
-        /// </summary>
-        protected void NotificarExcepcion(Exception toException)
-        {
-            _Error?.Invoke(toException);
-        }
-
-        /// <summary>
         /// Guarda la incidencia y la comunica como una línea de error del progreso.
         /// </summary>
         protected void NotificarError(string tcMensaje)

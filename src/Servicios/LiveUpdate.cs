@@ -1,5 +1,4 @@
 using System;
-using System.Diagnostics;
 using System.IO;
 using Instalador.Clases;
 
@@ -30,24 +29,17 @@ namespace Instalador.Servicios
         public bool _Instalar()
         {
             NotificarProgreso("Programando la actualización automática (" + Params._UpdateModoInstall + ", " + Params._UpdateInstallTime + ") ...");
-            try
+            if (!Functions._EjecutarProceso("schtasks.exe", _ArgumentosTarea(), "", out int lnSalida))
             {
-                using (Process loProceso = Process.Start(new ProcessStartInfo("schtasks.exe", _ArgumentosTarea()) { UseShellExecute = false, CreateNoWindow = true }))
-                {
-                    loProceso.WaitForExit();
-                    if (loProceso.ExitCode != 0)
-                    {
-                        NotificarProgreso("No se ha podido programar la actualización automática (código " + loProceso.ExitCode + ").", true);
-                        return false;
-                    }
-                }
-                return true;
-            }
-            catch (Exception loEx)
-            {
-                NotificarProgreso("No se ha podido programar la actualización automática (" + loEx.Message + ").", true);
+                NotificarProgreso("No se ha podido programar la actualización automática (" + Functions._MsgError + ").", true);
                 return false;
             }
+            if (lnSalida != 0)
+            {
+                NotificarProgreso("No se ha podido programar la actualización automática (código " + lnSalida + ").", true);
+                return false;
+            }
+            return true;
         }
     }
 }

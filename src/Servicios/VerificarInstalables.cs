@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.Diagnostics;
 using System.IO;
 using System.Linq;
 using System.Security.Cryptography;
@@ -103,19 +102,7 @@ namespace Instalador.Servicios
         /// </summary>
         private int Sc(string tcArgs)
         {
-            try
-            {
-                using (Process loProceso = Process.Start(new ProcessStartInfo("sc.exe", tcArgs) { UseShellExecute = false, CreateNoWindow = true, RedirectStandardOutput = true }))
-                {
-                    loProceso.StandardOutput.ReadToEnd();
-                    loProceso.WaitForExit();
-                    return loProceso.ExitCode;
-                }
-            }
-            catch (Exception)
-            {
-                return -1;
-            }
+            return Functions._EjecutarProceso("sc.exe", tcArgs, "", out int lnSalida) ? lnSalida : -1;
         }
     }
 }
