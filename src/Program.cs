@@ -56,7 +56,7 @@ namespace Instalador
             Rol leRol = _Rol(args);
             if (leRol == Rol.Demo)
             {
-                new Demo()._CrearDemo(args.Skip(1).ToArray());
+                new Demo()._CrearDemo(args.Length > 1 ? args.Skip(1).ToArray() : null);
                 return;
             }
 
@@ -68,7 +68,12 @@ namespace Instalador
 
             Application.EnableVisualStyles();
             Application.SetCompatibleTextRenderingDefault(false);
-            Application.Run(leRol == Rol.Instalacion ? (Form)new frmInstaladorAsistente(args) : new frmActuaAsistente(args));
+            FormWizard loAsistente = leRol == Rol.Instalacion ? (FormWizard)new frmInstaladorAsistente(args) : new frmActuaAsistente(args);
+            if (!loAsistente._ComprobarResolucion())
+            {
+                return;
+            }
+            Application.Run(loAsistente);
         }
     }
 }

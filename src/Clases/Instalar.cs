@@ -166,7 +166,12 @@ namespace Instalador.Clases
             InstalarAddonsDirecto loInstaladoraddons = new InstalarAddonsDirecto();
             ClaseEventos(loInstaladoraddons);
 
-            return loInstaladoraddons._InstalarAddons();
+            llOk = loInstaladoraddons._InstalarAddons();
+            _ExisteError = !llOk;
+            _TextStep = "Proceso finalizado" + (!llOk ? " con incidencias" : "");
+            Functions._SaveLog(_logFile, _TextStep);
+            Functions._CrearFicheroResultado(_resultFile, _TextStep, "100", llOk ? "0" : "1", _MsgError);
+            return llOk;
         }
 
         #endregion

@@ -25,9 +25,14 @@ namespace Instalador.ClasesInstalar
                 return false;
             }
 
-            _PrepararGrupo(_SiguienteGrupo(), DateTime.Today.Year);
-            NotificarProgreso("Creando las bases de datos del grupo " + Params._Instalar._GrupoEmpresa + " ...", false, 30, true, 100);
-            if (!_RestaurarPaquete(Path.Combine(Params._Rutainstall, "datos", "backup.zip"), Params._Instalar._GrupoEmpresa, Params._NombreProducto, Params._Instalar._dicBds))
+            string lcGrupo = _SiguienteGrupo();
+            Dictionary<string, string> loBds = new Dictionary<string, string>();
+            NotificarProgreso("Creando las bases de datos del grupo " + lcGrupo + " ...", false, 30, true, 100);
+            bool llOk = _RestaurarPaquete(Path.Combine(Params._Rutainstall, "datos", "backup.zip"), lcGrupo, Params._NombreProducto, loBds);
+            // El grupo toma el ejercicio del paquete (EJERCICIO de su copia.ini), con el que se ha restaurado GESTION.
+            _PrepararGrupo(lcGrupo, loBds.TryGetValue("EJERCICIO", out string lcEjercicio) ? Convert.ToInt32(lcEjercicio) : DateTime.Today.Year);
+            Params._Instalar._dicBds = loBds;
+            if (!llOk)
             {
                 return false;
             }

@@ -17,7 +17,7 @@ namespace Instalador.Servicios
         /// </summary>
         public string _ArgumentosTarea()
         {
-            if (!string.Equals(Params._UpdateModoInstall, "Automatic", StringComparison.OrdinalIgnoreCase))
+            if (!string.Equals(Params._UpdateModo, "Automatic", StringComparison.OrdinalIgnoreCase))
             {
                 return "/Delete /F /TN \"" + _NombreTarea + "\"";
             }
@@ -28,7 +28,7 @@ namespace Instalador.Servicios
 
         public bool _Instalar()
         {
-            NotificarProgreso("Programando la actualización automática (" + Params._UpdateModoInstall + ", " + Params._UpdateInstallTime + ") ...");
+            NotificarProgreso("Programando la actualización automática (" + Params._UpdateModo + ", " + Params._UpdateInstallTime + ") ...");
             if (!Functions._EjecutarProceso("schtasks.exe", _ArgumentosTarea(), "", out int lnSalida))
             {
                 NotificarProgreso("No se ha podido programar la actualización automática (" + Functions._MsgError + ").", true);

@@ -79,7 +79,8 @@ namespace Instalador.Servicios
         }
 
         /// <summary>
-        /// Deja en version\instalables.json del servidor lo instalado, con la suma de cada fichero.
+        /// Deja en version\instalables.json del servidor lo instalado, con la suma de cada fichero; las entradas de lo que
+        /// esta ejecución no ha instalado se quedan.
         /// </summary>
         public bool _UpdateSageSYS()
         {
@@ -87,7 +88,9 @@ namespace Instalador.Servicios
             {
                 string lcFile = Path.Combine(Params._Rutaservidor, "version", _FicheroInstalables);
                 Directory.CreateDirectory(Path.GetDirectoryName(lcFile));
-                File.WriteAllText(lcFile, JsonConvert.SerializeObject(_lstInstalados, Formatting.Indented));
+                List<Instalable> loRegistro = File.Exists(lcFile) ? Deserialize<Instalable>(lcFile, eTipoEncoding.UTF8) : new List<Instalable>();
+                loRegistro.RemoveAll(x => _lstInstalados.Any(y => string.Equals(_Destino(x), _Destino(y), StringComparison.OrdinalIgnoreCase)));
+                File.WriteAllText(lcFile, JsonConvert.SerializeObject(loRegistro.Concat(_lstInstalados), Formatting.Indented));
                 return true;
             }
             catch (Exception loEx)

@@ -77,11 +77,11 @@ namespace Instalador.UserControls
 
                 if (_eTipoActua == TipoActualizacion.Total)
                 {
-                    lblTextoTipo.Text = Resources.configura_reparar;
+                    lblTextoTipo.Text = Resources.configura_actualizar;
                 }
                 else
                 {
-                    lblTextoTipo.Text = Resources.configura_actualizar;
+                    lblTextoTipo.Text = Resources.configura_reparar;
                 }
             }
         }

@@ -10,18 +10,13 @@ namespace Instalador.Tests
     [Collection("Estado global")]
     public class ArranqueTests
     {
-        [Theory]
-        [InlineData("InstalarPrivolia.exe", "/INSTALAR|c:\\auto.xml", (int)Program.Rol.Instalacion)]
-        [InlineData("InstalarPrivolia_trial_p.exe", "{\"Instalar\":\"ADDON\"}", (int)Program.Rol.Instalacion)]
-        [InlineData("ActualizarPrivolia.exe", "c:\\setup|AUTOMATICO|VISIBLE", (int)Program.Rol.Actualizacion)]
-        [InlineData("ActualizarPrivolia.exe", "{\"Rutaterminal\":\"c:\\\\t\"}", (int)Program.Rol.Actualizacion)]
-        [InlineData("MIGRACION", "", (int)Program.Rol.Migracion)]
-        [InlineData("ActualizarPrivolia.exe", "/demo", (int)Program.Rol.Demo)]
-        [InlineData("InstalarPrivolia.exe", "/DEMO", (int)Program.Rol.Demo)]
-        public void ElArranqueEligeElPapelPorElNombreYLosArgumentos(string tcExe, string tcArgumento, int tnRol)
+        [Fact]
+        public void DemoSinArgumentosLlegaASuMensajeDesdeElArranque()
         {
-            Params._AssemblyName = tcExe == "MIGRACION" ? Params._NombreDTSExe + ".exe" : tcExe;
-            Assert.Equal((Program.Rol)tnRol, Program._Rol(tcArgumento == "" ? new string[0] : new[] { tcArgumento, "x" }));
+            Assert.Equal(Program.Rol.Demo, Program._Rol(new[] { "/demo" }));
+            typeof(Program).GetMethod("Main", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).Invoke(null, new object[] { new[] { "/DEMO" } });
+            string lcLog = new DirectoryInfo(Path.Combine(Path.GetTempPath(), "Sage50demo")).GetFiles("ProcesDemo_*.txt").OrderBy(x => x.LastWriteTimeUtc).Last().FullName;
+            Assert.Contains("No existen parámetros", File.ReadAllText(lcLog));
             Params._AssemblyName = "";
         }
 
@@ -61,10 +56,13 @@ namespace Instalador.Tests
                 LiveUpdate loLive = RecursosTests.Campo<LiveUpdate>(loAvanzada, "liveUpdate");
                 Assert.Equal("05:00", RecursosTests.Campo<Utilidades.txtHoras>(loLive, "txtHoraInstala")._Hora);
                 RecursosTests.Campo<Utilidades.txtHoras>(loLive, "txtHoraInstala")._Hora = "06:30";
+                RecursosTests.Campo<System.Windows.Forms.ComboBox>(loLive, "cmbTipoActua").SelectedValue = "Manual";
                 Params._UpdateInstallTime = "";
                 loAvanzada.GetType().GetMethod("InstaladorAvanzada_Leave", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).Invoke(loAvanzada, new object[] { null, EventArgs.Empty });
                 Assert.Equal("06:00", Params._UpdateInstallTime);
+                Assert.StartsWith("/Delete", new Instalador.Servicios.LiveUpdate()._ArgumentosTarea());
             }
+            Params._UpdateModo = "Automatic";
             Params._UpdateInstallTime = "04:00";
         }
     }

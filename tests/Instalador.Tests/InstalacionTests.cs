@@ -4,6 +4,7 @@ using System.IO;
 using Instalador.Clases;
 using Instalador.ClasesInstalar;
 using Instalador.Forms;
+using Instalador.Servicios;
 using Xunit;
 
 namespace Instalador.Tests
@@ -112,10 +113,65 @@ namespace Instalador.Tests
             Assert.Equal("ZALLAVIASYS", loServer._NombreBdGrupo("ZALLAVIASYS", "0003", "2026"));
 
             Assert.True(loServer._GuardarCfgCliSrv(_cCarpeta, "COMU0003", "Privolia", "clave", "PC\\INSTANCIA"));
-            Assert.True(main_s50._Conectar_CfgCliSrv(_cCarpeta, ref _cComunes) || true);
+            main_s50._Conectar_CfgCliSrv(_cCarpeta, ref _cComunes);
+            Assert.Equal("COMU0003", _cComunes);
             string lcXml = File.ReadAllText(Path.Combine(_cCarpeta, "cfgclisrv.xml"));
             Assert.Contains("<comunes>COMU0003</comunes>", lcXml);
             Assert.DoesNotContain("clave", lcXml);
+        }
+
+        [Fact]
+        public void ElGrupoNuevoTomaElEjercicioDelPaquete()
+        {
+            string lcPaquete = Path.Combine(_cCarpeta, "paquete");
+            Directory.CreateDirectory(lcPaquete);
+            Directory.CreateDirectory(Path.Combine(_cCarpeta, "setup", "servidor"));
+            Directory.CreateDirectory(Path.Combine(_cCarpeta, "setup", "datos"));
+            File.WriteAllText(Path.Combine(lcPaquete, InstalarBase._FicheroCopia), "[CONFIG]\r\nEJERCICIO=2024\r\nGESTION=20240001\r\n");
+            File.WriteAllText(Path.Combine(lcPaquete, "20240001.bak"), "");
+            new ICSharpCode.SharpZipLib.Zip.FastZip().CreateZip(Path.Combine(_cCarpeta, "setup", "datos", "backup.zip"), lcPaquete, false, null);
+            Params._Rutainstall = Path.Combine(_cCarpeta, "setup");
+            Params._Rutaservidor = Path.Combine(_cCarpeta, "serv");
+
+            Assert.False(new InstalarServer()._InstalServer());
+
+            Assert.Equal("2024", Params._Instalar._EjerNuevo);
+            Assert.Equal("2024" + Params._Instalar._GrupoEmpresa, Params._Instalar._BdGestion);
+        }
+
+        [Fact]
+        public void ElRegistroDeInstalablesGuardaLoQueNoSeHaInstalado()
+        {
+            Directory.CreateDirectory(Path.Combine(_cCarpeta, "setup", "version"));
+            Directory.CreateDirectory(Path.Combine(_cCarpeta, "serv", "version"));
+            File.WriteAllText(Path.Combine(_cCarpeta, "setup", "nuevo.exe"), "x");
+            File.WriteAllText(Path.Combine(_cCarpeta, "setup", "version", VerificarInstalables._FicheroInstalables), "[{\"NombreEXE\":\"nuevo.exe\",\"InstalarEn\":\"SERVIDOR\"}]");
+            string lcRegistro = Path.Combine(_cCarpeta, "serv", "version", VerificarInstalables._FicheroInstalables);
+            File.WriteAllText(lcRegistro, "[{\"NombreEXE\":\"servicio.exe\",\"InstalarEn\":\"SERVIDOR\"},{\"NombreEXE\":\"nuevo.exe\",\"InstalarEn\":\"SERVIDOR\"}]");
+            Params._Rutainstall = Path.Combine(_cCarpeta, "setup");
+            Params._Rutaservidor = Path.Combine(_cCarpeta, "serv");
+            VerificarInstalables loInstalables = new VerificarInstalables(TipoActualizacion.Total);
+
+            Assert.True(loInstalables._Instalar() && loInstalables._UpdateSageSYS());
+
+            string lcJson = File.ReadAllText(lcRegistro);
+            Assert.Contains("servicio.exe", lcJson);
+            Assert.Single(System.Text.RegularExpressions.Regex.Matches(lcJson, "nuevo.exe"));
+            Assert.Contains(VerificarInstalables._Checksum(Path.Combine(_cCarpeta, "serv", "nuevo.exe")), lcJson);
+        }
+
+        [Fact]
+        public void LaInstalacionDeAddonsFallidaQuedaComoFallida()
+        {
+            Params._Modo = Functions.OpcionInstal.Addon;
+            Params._Rutaservidor = Path.Combine(_cCarpeta, "serv");
+            Params._Rutaterminal = Path.Combine(_cCarpeta, "term");
+            Instalar loInstalar = new Instalar();
+
+            Assert.False(loInstalar.Start(new BackgroundWorker { WorkerReportsProgress = true }));
+
+            Assert.True(loInstalar._ExisteError);
+            Assert.Equal("1", Functions._GetFileLabel(ResultadoYLog(loInstalar, out string lcLog), "error"));
         }
 
         private string _cComunes = "";

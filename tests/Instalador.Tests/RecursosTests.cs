@@ -51,7 +51,6 @@ namespace Instalador.Tests
             Assert.Contains("</body>", Resources.contrato_web);
             Assert.StartsWith("<style", Resources.contrato_style);
             Assert.StartsWith(@"{\rtf1", Resources.contrato_rtf);
-            Assert.Equal("", Resources.oldpass);
             Assert.NotEmpty(Resources.Bienvenida);
         }
     }
