@@ -973,7 +973,8 @@ namespace Instalador.Clases
         }
 
         /// <summary>
-        /// Estructura de la licencia: al menos 8 caracteres alfanuméricos y el prefijo de una edición (SZ, SW, SV, SY).
+        /// Estructura de la licencia: al menos 8 caracteres alfanuméricos y el prefijo de una edición (SZ, SW, SV, SY); un número
+        /// bien formado tampoco pasa, porque aquí no se puede validar.
         /// </summary>
         public static bool _CheckLicencia(string tcLicencia)
         {
@@ -993,7 +994,10 @@ namespace Instalador.Clases
                 _MsgError = "El número de licencia no corresponde a ninguna edición del producto.";
                 return false;
             }
-            return true;
+            // La regla que valida el número es del fabricante y no está en este código: como Criptografia._ObtenerLicencia,
+            // la comprobación no deja pasar ningún número.
+            _MsgError = "No se ha podido validar el número de licencia.";
+            return false;
         }
 
         private static string SufijoInstalador(string tcTipo)

@@ -84,14 +84,12 @@ namespace Instalador.Tests
         }
 
         [Fact]
-        public void LaLicenciaExigeLongitudCaracteresYEdicion()
+        public void NingunNumeroDeLicenciaPasaLaComprobacion()
         {
-            Assert.False(Functions._CheckLicencia(""));
             Assert.False(Functions._CheckLicencia("SZ12"));
-            Assert.False(Functions._CheckLicencia("XX12345678"));
-            Assert.False(Functions._CheckLicencia("SZ12-45678"));
-            Assert.True(Functions._CheckLicencia(" sy12345678 "));
-            Assert.NotEqual("", Functions._MsgError);
+            Assert.Equal("El número de licencia no es correcto.", Functions._MsgError);
+            Assert.False(Functions._CheckLicencia(" sy12345678 "));
+            Assert.Equal("No se ha podido validar el número de licencia.", Functions._MsgError);
         }
 
         [Theory]
