@@ -169,7 +169,7 @@ namespace Instalador.Clases
             DownloadFiles loDescarga = new DownloadFiles();
             ReenviarEventos(loDescarga);
             string lcCarpetaCd = Path.Combine(lcTemporal, "cd");
-            if (!loDescarga._DownloadCd(Params._NombreSage50Zip, lcTemporal, ref lcZip) || !loDescarga._DecompressCd(lcCarpetaCd, lcZip, lcTemporal))
+            if (!loDescarga._DownloadCd(Params._NombreSage50Zip, lcTemporal, ref lcZip) || !loDescarga._DecompressCd(lcCarpetaCd, lcZip, lcTemporal) || !Functions._EsRutaCd(lcCarpetaCd))
             {
                 return Fallo("No se ha podido descargar la actualización.");
             }
@@ -187,7 +187,7 @@ namespace Instalador.Clases
             }
             foreach (GrupoDetalle loGrupo in Params._GruposDetalle)
             {
-                CopiaSeguridadAssembly loCopia = new CopiaSeguridadAssembly();
+                GestionAssembly loCopia = new GestionAssembly();
                 loCopia.Inicializar(Path.Combine(Params._Rutaservidor, "librerias"), Params._Rutaservidor, Params._Rutaterminal);
                 if (!loCopia.ConnectarGrupo(loGrupo._comunes, loGrupo._empresa) || !loCopia.CargarGrupo(loGrupo._codigo) || !loCopia.CopiaSeguridad())
                 {
@@ -221,10 +221,11 @@ namespace Instalador.Clases
         {
             Dictionary<string, string> loReferencias = new Dictionary<string, string>();
             Dictionary<string, string> loOriginales = new Dictionary<string, string>();
-            if (!_RestaurarCopias(Path.Combine(Params._Rutainstall, "datos", "backup.zip"), x => x == "ZALLAVIASYS" ? null : x + "_ACT", loReferencias, loOriginales))
+            if (!_RestaurarCopias(Path.Combine(Params._Rutainstall, "datos", "backup.zip"), x => x + "_ACT", loReferencias, loOriginales))
             {
                 return false;
             }
+            string lcSysReferencia = loReferencias.TryGetValue("ZALLAVIASYS", out string lcSys) ? lcSys : "ZALLAVIASYS";
             foreach (InfoGrupo loGrupo in Params._GruposDetalle.Select(_InfoGrupo))
             {
                 foreach (InfoBd loBd in new[] { loGrupo._ComunesInfo }.Concat(loGrupo._dicEjer.Values).Concat(loGrupo._dicAddons.Values))
@@ -235,12 +236,15 @@ namespace Instalador.Clases
                         continue;
                     }
                     loBd._bdOrigen = lcOrigen;
-                    loBd._listTablasCambios = _TablasCambiadas(loOriginales[lcAlias], loBd._bd);
-                    GestionCopiadoTablas loCopia = new GestionCopiadoTablas(loBd, lcOrigen, loBd._listTablasCambios.Where(x => x._Contenido).ToList(), loGrupo);
+                    loBd._listTablasCambios = _TablasCambiadas(lcSysReferencia, loOriginales[lcAlias], loBd._bd);
+                    List<Tabla> loCopiadas = loBd._listTablasCambios.Where(x => x._Contenido).ToList();
+                    GestionCopiadoTablas loCopia = new GestionCopiadoTablas(loBd, lcOrigen, loCopiadas, loGrupo);
                     ReenviarEventos(loCopia);
                     loCopia._CopiarContenidoTablas();
                     loCopia._CopiarContenidoTablasFinales();
-                    new VerificarTablas()._UpdateSageSYSTabla(loBd._bd, loBd._listTablasCambios);
+                    // Sólo quedan al día las tablas copiadas sin incidencia.
+                    loCopiadas.RemoveAll(x => loCopia._Incidencias.Any(y => string.Equals(y._Tabla, x._Tabla, StringComparison.OrdinalIgnoreCase)));
+                    new VerificarTablas()._UpdateSageSYSTabla(loBd._bd, loCopiadas);
                 }
             }
             foreach (string lcReferencia in loReferencias.Where(x => x.Key != "EJERCICIO").Select(x => x.Value))
@@ -251,9 +255,10 @@ namespace Instalador.Clases
         }
 
         /// <summary>
-        /// Tablas de la referencia cuya estructura, índices o contenido no son los registrados para la base de datos.
+        /// Tablas de la referencia (en la acttables de tcSysReferencia, la ZALLAVIASYS del paquete) cuya estructura, índices o
+        /// contenido no son los registrados para la base de datos en la ZALLAVIASYS del servidor.
         /// </summary>
-        public static List<Tabla> _TablasCambiadas(string tcReferencia, string tcBd)
+        public static List<Tabla> _TablasCambiadas(string tcSysReferencia, string tcReferencia, string tcBd)
         {
             string lcActTables = DB.SQLDatabaseReal("ZALLAVIASYS", "acttables");
             string lcSql = "select a.tabla, @destino as dbreal, " +
@@ -262,7 +267,7 @@ namespace Instalador.Clases
                            "cast(case when b.tabla is null or a.contenido <> b.contenido then 1 else 0 end as bit) as contenido, " +
                            "cast(case when b.tabla is null then 1 else 0 end as bit) as nueva, " +
                            "a.estructura as new_estructura, a.indices as new_indices, a.contenido as new_contenido, a.modified as new_modified " +
-                           "from " + lcActTables + " a left join " + lcActTables + " b on a.tabla = b.tabla and upper(b.dbreal) = upper(@destino) " +
+                           "from " + DB.SQLDatabaseReal(tcSysReferencia, "acttables") + " a left join " + lcActTables + " b on a.tabla = b.tabla and upper(b.dbreal) = upper(@destino) " +
                            "where upper(a.dbreal) = upper(@referencia) and (b.tabla is null or a.estructura <> b.estructura or a.indices <> b.indices or a.contenido <> b.contenido)";
             DataTable ldt = new DataTable();
             DB.SQLExecParams(lcSql, ref ldt, new List<DB.QueryParams> { new DB.QueryParams("@destino", tcBd, SqlDbType.VarChar), new DB.QueryParams("@referencia", tcReferencia, SqlDbType.VarChar) });
@@ -282,6 +287,10 @@ namespace Instalador.Clases
         private bool ProcesosFinales()
         {
             Params._GestionProcesos._Execute();
+            if (Params._Notificaciones != eTipoNotificaciones.NoAceptado)
+            {
+                DB._SaveDbVariable(Params._VariableNotificaciones, Convert.ToString((int)Params._Notificaciones), "I", Params._ComunesPripal);
+            }
             Params._GestionNotificaciones._EliminarNotificaciones();
             Params._GestionSqlServerPass._CheckPasswordSql();
             Params._GestionSqlServerPass._ChangePasswordSql();
@@ -314,8 +323,8 @@ namespace Instalador.Clases
         /// </summary>
         public static List<IProcesoAdicional> _ProcesosAdicionales(TipoProcesoAdicional teTipo)
         {
-            int lnInstalada = Functions._GetVersionPart(Params._versionInstalacion, 1);
-            int lnPaquete = Functions._GetVersionPart(Params._versionCd, 1);
+            long lnInstalada = Functions._NumeroVersion(Params._versionInstalacion);
+            long lnPaquete = Functions._NumeroVersion(Params._versionCd);
             return typeof(Actualizar).Assembly.GetTypes()
                 .Where(x => typeof(IProcesoAdicional).IsAssignableFrom(x) && !x.IsAbstract && x.GetConstructor(Type.EmptyTypes) != null)
                 .Where(x => !typeof(ProcesoDTSPostBase).IsAssignableFrom(x) || Functions._IsDTSZallavia())

@@ -1069,11 +1069,21 @@ namespace Instalador.Clases
         }
 
         /// <summary>
+        /// Número de una versión frente a los de los procesos de versión (7830): la segunda parte en la numeración 50.NNNN;
+        /// una versión 2026 o posterior va detrás de todas ellas ("2026.1.0.0" da 202600001).
+        /// </summary>
+        public static long _NumeroVersion(string tcVersion)
+        {
+            int lnMayor = _GetVersionPart(tcVersion, 0);
+            return lnMayor >= 2026 ? lnMayor * 100000L + _GetVersionPart(tcVersion, 1) : _GetVersionPart(tcVersion, 1);
+        }
+
+        /// <summary>
         /// La versión instalada es anterior a la dada (por ejemplo 7830).
         /// </summary>
         public static bool _IsVersionLower(int tnVersion)
         {
-            return _GetVersionPart(Params._versionInstalacion, 1) < tnVersion;
+            return _NumeroVersion(Params._versionInstalacion) < tnVersion;
         }
 
         /// <summary>
@@ -1081,7 +1091,7 @@ namespace Instalador.Clases
         /// </summary>
         public static bool _IsVersionCDUpper(int tnVersion)
         {
-            return _GetVersionPart(Params._versionCd, 1) > tnVersion;
+            return _NumeroVersion(Params._versionCd) > tnVersion;
         }
         #endregion
 

@@ -57,6 +57,29 @@ namespace Instalador.Tests
         }
 
         [Fact]
+        public void UnaVersion2026VaDetrasDeTodasLas50()
+        {
+            Params._versionInstalacion = "50.7700.0.0";
+            Params._versionCd = "2026.1.0.0";
+            Assert.Contains(Actualizar._ProcesosAdicionales(TipoProcesoAdicional.PostProceso), x => x._Nombre == "Version7870");
+
+            Params._versionInstalacion = "2026.1.0.0";
+            Params._versionCd = "2026.2.0.0";
+            Assert.DoesNotContain(Actualizar._ProcesosAdicionales(TipoProcesoAdicional.PostProceso), x => x._Nombre.StartsWith("Version"));
+            Assert.False(Functions._IsVersionLower(7830));
+        }
+
+        [Fact]
+        public void UnPaqueteDescargadoQueNoEsUnSoporteParaLaActualizacion()
+        {
+            Params._Origen = TipoOrigen.Internet;
+            Actualizar loActualizar = new Actualizar();
+
+            Assert.False((bool)typeof(Actualizar).GetMethod("ObtenerPaquete", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).Invoke(loActualizar, null));
+            Assert.Equal("No se ha podido descargar la actualización.", loActualizar._MsgError);
+        }
+
+        [Fact]
         public void LosIntentosFallidosSeCuentanHastaQueUnaActualizacionSaleBien()
         {
             GestionResultados loResultados = new GestionResultados();
