@@ -656,6 +656,7 @@ namespace Instalador.Forms {
             if (toPaginaWizard._Cargada == true) {
                 // Tabs are looked up by _NombrePagina, so page names must be unique.
                 ewTabWizard.SelectTab(toPaginaWizard._NombrePagina);
+                EntrarEnPagina();
                 _nPaginaActiva = ewTabWizard.SelectedIndex;
                 toPaginaWizard._Paso._Estado = PasoWizard.Estado.Trabajando;
                 ewLabelDescripcionPaso.Text = toPaginaWizard._DescripcionLargaPaso;
@@ -694,6 +695,7 @@ namespace Instalador.Forms {
             ((dynamic)lcPagina).BackColor = Color.White;
             ewTabWizard.TabPages[toPaginaWizard._NombrePagina].Controls.Add((dynamic)lcPagina);
             ewTabWizard.SelectTab(toPaginaWizard._NombrePagina);
+            EntrarEnPagina();
             _nPaginaActiva = ewTabWizard.SelectedIndex;
             toPaginaWizard._ControlPagina = lcPagina;
             toPaginaWizard._Cargada = true;
@@ -706,6 +708,19 @@ namespace Instalador.Forms {
             }
 
             return true;
+        }
+
+        /// <summary>
+        /// Lleva el foco a la página mostrada, como hace .NET al cambiar de pestaña: corre el Enter de la página y, si el foco
+        /// cae en un botón de opción, su Click. Mono deja el foco donde estaba.
+        /// </summary>
+        private void EntrarEnPagina() {
+            ewTabWizard.SelectedTab.SelectNextControl(null, true, true, true, true);
+            Control loFoco = this;
+            while (loFoco is ContainerControl loContenedor && loContenedor.ActiveControl != null) {
+                loFoco = loContenedor.ActiveControl;
+            }
+            (loFoco as RadioButton)?.PerformClick();
         }
 
         private void FormWizard_Shown(object sender, EventArgs e) {

@@ -133,7 +133,7 @@ namespace Instalador.UserControls
             this.NewImageColumn("_EstadoValidacion", "Estado", "_EstadoValidacion", 50);
             this.NewTextBoxColumn("_BD", "Grupo", "_BD", 75, false, true, true);
             this.NewTextBoxColumn("_Descripcion", "Descripción", "_Descripcion", 100, true);
-            this.NewDataGridBoolColumn("_Seleccion", "Validar", "_Seleccion", 60, true, false);
+            this.NewDataGridBoolColumn("_Seleccion", "Validar", "_Seleccion", 60, true);
 
             // The filter options are built from the full, unfiltered list.
             this.filtroIncidencias._Refresh(_oProcesosActuaDTSController._EstadoProcesos);
@@ -281,6 +281,8 @@ namespace Instalador.UserControls
                     if (loEstadoProcesoDTS != null)
                     {
                         loEstadoProcesoDTS._Seleccion = !loEstadoProcesoDTS._Seleccion;
+                        // La columna es de sólo lectura: este clic es el único que cambia la marca, y se repinta.
+                        this.ewgridValidaciones.Refresh();
                     }
                     // The status label is recomputed after each toggle.
                     this.RefreshIncidencias();

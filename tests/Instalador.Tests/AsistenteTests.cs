@@ -91,6 +91,15 @@ namespace Instalador.Tests
                 Assert.Equal(PasoWizard.Estado.Terminado, loAsistente._ListaPaginas[0]._Paso._Estado);
                 Assert.Equal(PasoWizard.Estado.Trabajando, loAsistente._ListaPaginas[1]._Paso._Estado);
                 Assert.Equal(PasoWizard.Estado.Pendiente, loAsistente._ListaPaginas[2]._Paso._Estado);
+
+                // La página de noticias, al mostrarse, corre su Enter: la opción que marca queda elegida.
+                Params._Notificaciones = eTipoNotificaciones.NoAceptado;
+                RecursosTests.Campo<RadioButton>(loAsistente._ListaPaginas[1]._ControlPagina, "rbServidor").PerformClick();
+                Assert.Equal(Functions.OpcionInstal.Servidor, ((InstaladorTipo)loAsistente._ListaPaginas[1]._ControlPagina)._Modo);
+                RecursosTests.Campo<Button>(loAsistente, "ewBtSiguiente").PerformClick();
+                Esperar(() => loAsistente._ListaPaginas[2]._Paso._Estado == PasoWizard.Estado.Trabajando);
+                Assert.IsType<InstaladorNotifica>(loAsistente._ListaPaginas[2]._ControlPagina);
+                Assert.Equal(eTipoNotificaciones.Opcionales, Params._Notificaciones);
                 loAsistente.Hide();
             }
         }
