@@ -171,7 +171,9 @@ namespace Instalador.Tests
             Assert.False(loInstalar.Start(new BackgroundWorker { WorkerReportsProgress = true }));
 
             Assert.True(loInstalar._ExisteError);
-            Assert.Equal("1", Functions._GetFileLabel(ResultadoYLog(loInstalar, out string lcLog), "error"));
+            string lcResultado = ResultadoYLog(loInstalar, out string lcLog);
+            Assert.Equal("1", Functions._GetFileLabel(lcResultado, "error"));
+            Assert.Contains("No se ha podido conectar", Functions._GetFileLabel(lcResultado, "mensaje"));
         }
 
         private string _cComunes = "";
