@@ -168,7 +168,10 @@ namespace Instalador.Clases
 
             llOk = loInstaladoraddons._InstalarAddons();
             _ExisteError = !llOk;
-            _MsgError = llOk ? _MsgError : loInstaladoraddons._Incidencias.LastOrDefault()?._Mensaje ?? _MsgError;
+            if (!llOk)
+            {
+                _MsgError = loInstaladoraddons._Incidencias.LastOrDefault()?._Mensaje ?? _MsgError;
+            }
             _TextStep = "Proceso finalizado" + (!llOk ? " con incidencias" : "");
             Functions._SaveLog(_logFile, _TextStep);
             Functions._CrearFicheroResultado(_resultFile, _TextStep, "100", llOk ? "0" : "1", _MsgError);
