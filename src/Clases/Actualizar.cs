@@ -237,14 +237,7 @@ namespace Instalador.Clases
                     }
                     loBd._bdOrigen = lcOrigen;
                     loBd._listTablasCambios = _TablasCambiadas(lcSysReferencia, loOriginales[lcAlias], loBd._bd);
-                    List<Tabla> loCopiadas = loBd._listTablasCambios.Where(x => x._Contenido).ToList();
-                    GestionCopiadoTablas loCopia = new GestionCopiadoTablas(loBd, lcOrigen, loCopiadas, loGrupo);
-                    ReenviarEventos(loCopia);
-                    loCopia._CopiarContenidoTablas();
-                    loCopia._CopiarContenidoTablasFinales();
-                    // Sólo quedan al día las tablas copiadas sin incidencia.
-                    loCopiadas.RemoveAll(x => loCopia._Incidencias.Any(y => string.Equals(y._Tabla, x._Tabla, StringComparison.OrdinalIgnoreCase)));
-                    new VerificarTablas()._UpdateSageSYSTabla(loBd._bd, loCopiadas);
+                    new VerificarTablas()._UpdateSageSYSTabla(loBd._bd, _CopiarTablasCambiadas(loBd, lcOrigen, loGrupo));
                 }
             }
             foreach (string lcReferencia in loReferencias.Where(x => x.Key != "EJERCICIO").Select(x => x.Value))
@@ -252,6 +245,24 @@ namespace Instalador.Clases
                 DB.SQLExec("drop database [" + lcReferencia + "]");
             }
             return true;
+        }
+
+        /// <summary>
+        /// Copia a toBd el contenido de sus tablas cambiadas: la primera pasada las de su lista y la pasada final las suyas,
+        /// cada una con su GestionCopiadoTablas. Devuelve las que una pasada ha elegido y copiado sin incidencia.
+        /// </summary>
+        public List<Tabla> _CopiarTablasCambiadas(InfoBd toBd, string tcOrigen, InfoGrupo toGrupo)
+        {
+            GestionCopiadoTablas loCopia = new GestionCopiadoTablas(toBd, tcOrigen, toBd._listTablasCambios.Where(x => x._Contenido).ToList(), toGrupo);
+            GestionCopiadoTablas loFinales = new GestionCopiadoTablas(toBd, tcOrigen, null, toGrupo);
+            ReenviarEventos(loCopia);
+            ReenviarEventos(loFinales);
+            List<string> loLista = loCopia._ObtenerListaTablas();
+            loCopia._CopiarContenidoTablas();
+            loFinales._CopiarContenidoTablasFinales();
+            Func<GestionCopiadoTablas, Tabla, bool> loSinIncidencia = (toPasada, toTabla) => !toPasada._Incidencias.Any(y => string.Equals(y._Tabla, toTabla._Tabla, StringComparison.OrdinalIgnoreCase));
+            return loCopia._ListaTablas.Where(x => loLista.Contains(x._Tabla.ToLower()) && loSinIncidencia(loCopia, x))
+                .Concat(loFinales._ListaTablas.Where(x => loSinIncidencia(loFinales, x))).ToList();
         }
 
         /// <summary>

@@ -80,6 +80,20 @@ namespace Instalador.Tests
         }
 
         [Fact]
+        public void CadaPasadaCopiaSusTablasYSoloQuedanRegistradasLasCopiadasSinIncidencia()
+        {
+            InfoBd loBd = new InfoBd { _bd = "COMU0001", _tipo = TipoBd.Comunes };
+            loBd._listTablasCambios = new[] { "opcesp", "menu50", "listados", "clientes" }.Select(x => new Tabla("COMU0001", x, false, false, true, false)).ToList();
+            Actualizar loActualizar = new Actualizar();
+            List<string> loCopiadas = new List<string>();
+            loActualizar._Progreso += x => { if (x._Progreso.StartsWith("Copiando contenido de la tabla ")) loCopiadas.Add(x._Progreso.Split(' ')[5]); };
+
+            // Sin SQL Server cada copia acaba en incidencia; clientes no es de ninguna pasada.
+            Assert.Empty(loActualizar._CopiarTablasCambiadas(loBd, "COMU0001_ACT", new InfoGrupo { _ComunesInfo = loBd }));
+            Assert.Equal(new[] { "opcesp", "menu50", "listados" }, loCopiadas);
+        }
+
+        [Fact]
         public void LosIntentosFallidosSeCuentanHastaQueUnaActualizacionSaleBien()
         {
             GestionResultados loResultados = new GestionResultados();
