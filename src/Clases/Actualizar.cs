@@ -260,9 +260,11 @@ namespace Instalador.Clases
             List<string> loLista = loCopia._ObtenerListaTablas();
             loCopia._CopiarContenidoTablas();
             loFinales._CopiarContenidoTablasFinales();
-            Func<GestionCopiadoTablas, Tabla, bool> loSinIncidencia = (toPasada, toTabla) => !toPasada._Incidencias.Any(y => string.Equals(y._Tabla, toTabla._Tabla, StringComparison.OrdinalIgnoreCase));
-            return loCopia._ListaTablas.Where(x => loLista.Contains(x._Tabla.ToLower()) && loSinIncidencia(loCopia, x))
-                .Concat(loFinales._ListaTablas.Where(x => loSinIncidencia(loFinales, x))).ToList();
+            List<Tabla> loCopiadas = loCopia._ListaTablas.Where(x => loLista.Contains(x._Tabla.ToLower())).ToList();
+            List<Tabla> loCopiadasFinales = loFinales._ListaTablas;
+            RevisarListaTablasCopiadas(loCopia, ref loCopiadas);
+            RevisarListaTablasCopiadas(loFinales, ref loCopiadasFinales);
+            return loCopiadas.Concat(loCopiadasFinales).ToList();
         }
 
         /// <summary>

@@ -365,34 +365,6 @@ namespace Instalador.Clases
             return true;
         }
 
-        private void RevisarListaTablasCopiadas(VerificarBase loClase, ref List<Tabla> lstTablas)
-        {
-            // Returns without changing anything when there is nothing to check or no incidents.
-            if (lstTablas == null || !lstTablas.Any() || loClase._Incidencias == null || loClase._Incidencias.Count == 0)
-            {
-                return;
-            }
-
-            try
-            {
-                foreach (Incidencia tablaError in loClase._Incidencias)
-                {
-                    string lcTabla = tablaError._Tabla;
-                    Tabla lstObj = lstTablas.AsEnumerable().Where(a => String.Compare(a._Tabla, lcTabla, true) == 0).FirstOrDefault();
-                    if (lstObj != null)
-                    {
-                        lstTablas.Remove(lstObj);
-                    }
-                }
-            }
-            catch (Exception ex)
-            {
-                this.NotificarError("Se ha producido una incidencia al actualizar las tablas modificadas (" + ex.Message + ")");
-                // If the check fails, an empty list is passed on so that no table is updated.
-                lstTablas = new List<Tabla>();
-            }
-        }
-
         /// <summary>
         /// Looks the flag up by name when tcVariable is given, otherwise by code. Returns 0 when
         /// nothing is found.

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using System.Text;
 using Newtonsoft.Json;
 
@@ -41,6 +42,37 @@ namespace Instalador.Clases
         {
             _Incidencias.Add(new Incidencia(tcMensaje) { _Tabla = tcTabla });
             NotificarProgreso(tcMensaje, true);
+        }
+
+        /// <summary>
+        /// Quita de lstTablas las tablas con incidencia en loClase.
+        /// </summary>
+        protected void RevisarListaTablasCopiadas(VerificarBase loClase, ref List<Tabla> lstTablas)
+        {
+            // Returns without changing anything when there is nothing to check or no incidents.
+            if (lstTablas == null || !lstTablas.Any() || loClase._Incidencias == null || loClase._Incidencias.Count == 0)
+            {
+                return;
+            }
+
+            try
+            {
+                foreach (Incidencia tablaError in loClase._Incidencias)
+                {
+                    string lcTabla = tablaError._Tabla;
+                    Tabla lstObj = lstTablas.AsEnumerable().Where(a => String.Compare(a._Tabla, lcTabla, true) == 0).FirstOrDefault();
+                    if (lstObj != null)
+                    {
+                        lstTablas.Remove(lstObj);
+                    }
+                }
+            }
+            catch (Exception ex)
+            {
+                this.NotificarError("Se ha producido una incidencia al actualizar las tablas modificadas (" + ex.Message + ")");
+                // If the check fails, an empty list is passed on so that no table is updated.
+                lstTablas = new List<Tabla>();
+            }
         }
 
         /// <summary>
