@@ -167,10 +167,8 @@ namespace Instalador.Clases
                 Functions._DisposeDatatable(ldt);
                 if (!string.IsNullOrWhiteSpace(lcBD))
                 {
-                    // The result of CrearBackup is ignored here. A failed backup still returns
-                    // true, but then GESTION is not written to the config.
-                    CrearBackup("GESTION", lcBD, _RutaBackup);
-                    return true;
+                    // The result of CrearBackup is returned, so a failed backup stops the demo.
+                    return CrearBackup("GESTION", lcBD, _RutaBackup);
                 }
             }
             return false;
@@ -185,10 +183,9 @@ namespace Instalador.Clases
             Functions._SaveLog(_logFile, "Crear copia de los ADD-ONS", false, true, eTiposAviso.SinAviso);
             bool llResul = false;
             DataTable ldt = new DataTable();
-            // An empty modulos table counts as a failure and stops the demo before the config is
-            // written.
+            // An empty modulos table means there are no add-ons to back up and is not a failure.
             llResul = DB.SQLExec("select * from " + DB.SQLDatabase(DB.DbComunes, "modulos"), ref ldt, 0, false);
-            if (!llResul || ldt == null || ldt.Rows.Count == 0)
+            if (!llResul || ldt == null)
                 return false;
 
             foreach (DataRow dr in ldt.Rows)
