@@ -56,6 +56,7 @@ namespace Instalador.Clases
       tcFileDownload = "";
       _GetFileFTP(tcRuta, tcFile, tcCarpetaLocal, ref tcFileFTP, ref tcFileDownload);
       FileDownload = tcFileDownload;
+      ErrorDescarga = false;
       SetTimer();
 
       this._MsgError = "";
@@ -222,6 +223,10 @@ namespace Instalador.Clases
 
     private void DownloadFileCompleted(object sender, AsyncCompletedEventArgs e)
     {
+      if (e.Error != null || e.Cancelled)
+      {
+        ErrorDescarga = true;
+      }
       if (this._Download_Complete_Even_Async != null)
       {
         _Download_Complete_Even_Async(e);
