@@ -155,6 +155,7 @@ namespace Instalador.Clases
             if (!tDown._DownloadFile("Librerias/Framework", _FrameworkFile, _FolderTmp, ref _FileFtp))
             {
                 _MsgError = "Instalación de " + _FrameworkTexto + " " + tDown._MsgError;
+                _Status = FrameworkStatus.Error;
                 Functions._SaveLog(_FileLog, tDown._MsgError);
                 return false;
             }
