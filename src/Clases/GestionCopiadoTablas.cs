@@ -309,6 +309,7 @@ namespace Instalador.Clases
         /// </summary>
         public bool _CopiarContenidoTablasFinales() {
             _TablasFinales = true;
+            _dicTablasCopiar = null;
             _oTablas = _oInfoBd._listTablasCambios.Where(loTabla => loTabla._Contenido && TablasCopiar.ContainsKey(loTabla._Tabla.ToLower())).ToList<Tabla>();
             return (_oTablas == null || !_oTablas.Any() || _CopiarContenidoTablas(_oInfoBd, _cBdOrigen, _oTablas));
         }
@@ -691,7 +692,7 @@ namespace Instalador.Clases
                 string lcSqlDel = "DELETE FROM " + DB.SQLDatabaseReal(_oInfoBd._bd, _oTablaEsp._Tabla) + tcCondicion;
                 _oTablaEsp._EjecutarSql(lcSqlDel);
             }
-            return _oTablaEsp._CopiarContenido(_cBdOrigen, ObtenerClaves(_oTablaEsp._Tabla));
+            return _oTablaEsp._CopiarContenido(_cBdOrigen, ObtenerClaves(_oTablaEsp._Tabla.ToLower()));
         }
         /// <summary>
         /// Copies the current special table into the group's management database, using only the
