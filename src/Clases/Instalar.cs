@@ -316,7 +316,7 @@ namespace Instalador.Clases
                 return false;
             }
 
-            return !lcRestart;
+            return lcRestart;
         }
 
         private bool CheckPrograms()
