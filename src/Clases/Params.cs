@@ -415,7 +415,7 @@ namespace Instalador.Clases
         {
             tcRuta = string.IsNullOrWhiteSpace(tcRuta) ? _Rutaservidor : tcRuta;
             string lcCarpeta = string.Empty;
-            string[] ldirectorios = Directory.GetDirectories(tcRuta, "*.*");
+            string[] ldirectorios = Directory.Exists(tcRuta) ? Directory.GetDirectories(tcRuta, "*.*") : new string[0];
             if (ldirectorios.Length > 0)
             {
                 // Subfolders are sorted by numeric version, newest first. The first one whose name
