@@ -98,14 +98,14 @@ namespace Instalador.Clases
         /// Takes the field list of the first group whose shared databases include this group's one
         /// and returns the length for the key, or 0 when no field matches. The key is compared
         /// upper-cased, so tcKeyLen must be passed in upper case. If no group matches,
-        /// FirstOrDefault gives null and the second Where throws.
+        /// 0 is returned.
         /// </summary>
         protected internal int _GetLongitud(InfoGrupo toInfoGrupo, string tcKeyLen)
         {
             return _Grupos
                 .Where(loGrupo => loGrupo._Comunes.Contains(toInfoGrupo._ComunesInfo._bd))
-                .Select(loGrupo => loGrupo._Campos)
-                .FirstOrDefault()
+                .Take(1)
+                .SelectMany(loGrupo => loGrupo._Campos)
                 .Where(loCampo => loCampo._KeyLen.ToUpper() == tcKeyLen)
                 .Select(loCampo => loCampo._Longitud)
                 .FirstOrDefault();
@@ -208,10 +208,13 @@ namespace Instalador.Clases
             lcSql += "ALTER TABLE [" + tcBd + "].[dbo].[" + tcTabla + "] ALTER COLUMN " +
                    tcColumn + " char(" + lcLongitud + ") COLLATE " + lcCollation + " " + lcNulo + ";" + Environment.NewLine;
 
-            // The default is put back from COLUMN_DEFAULT. That text keeps its own parentheses and
+            // The default, when there is one, is put back from COLUMN_DEFAULT. That text keeps its own parentheses and
             // is wrapped in one more pair.
-            lcSql += "ALTER TABLE [" + tcBd + "].[dbo].[" + tcTabla + "]    ADD CONSTRAINT " + lcConstraint +
-                    "  DEFAULT (" + lcDefault + ") FOR [" + tcColumn + "]";
+            if (!string.IsNullOrWhiteSpace(lcDefault))
+            {
+                lcSql += "ALTER TABLE [" + tcBd + "].[dbo].[" + tcTabla + "]    ADD CONSTRAINT " + lcConstraint +
+                        "  DEFAULT (" + lcDefault + ") FOR [" + tcColumn + "]";
+            }
 
             bool res = DB.SQLExec(lcSql);
             if (!res)
