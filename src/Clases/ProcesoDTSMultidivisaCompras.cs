@@ -374,7 +374,8 @@ namespace Instalador.Clases
                 }
                 catch (Exception ex)
                 {
-
+                    lbReturn = false;
+                    NotificarError("ERROR Se ha producido un error en la conversión de un registro de la tabla 'REFERPRO'. " + Environment.NewLine + ex.Message + ".");
                 }
             }
             // Sends the final partial batch. When every row failed inside the try, the builder is
