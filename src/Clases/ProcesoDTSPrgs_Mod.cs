@@ -54,8 +54,11 @@ namespace Instalador.Clases
             return lValido;
         }
 
+        private bool _lModulosValidos = true;
+
         private bool ValidatePrgs_ModModulos()
         {
+            _lModulosValidos = true;
             var addoms = _oProcesosActuaDTS._DeserializeAddons();
 
             if (addoms != null)
@@ -64,8 +67,8 @@ namespace Instalador.Clases
                 addomsToList.ForEach(add => ValidateFilesModulo(add));
             }
 
-            // Always true: addon problems are reported as errors but don't change the result.
-            return true;
+            // Addon problems are reported as errors and make the result false.
+            return _lModulosValidos;
         }
 
         private void ValidateFilesModulo(ClassAddon toClassAddon)
@@ -75,6 +78,7 @@ namespace Instalador.Clases
 
             if (!ValidateFiles(lcRutaModulos))
             {
+                _lModulosValidos = false;
                 _oProcesosActuaDTS._AddEstadoProceso(
                     new EstadoProcesoDTS(this, EstadoValidacion.Error, "Se han detectado pantallas modificadas en la carpeta PRGS_MOD en el módulo de " + toClassAddon.Nombre2 + ". Estos ficheros se deben eliminar manualmente en " + Params._NombreProducto + " y volver a ejecutar el proceso."));
             }
