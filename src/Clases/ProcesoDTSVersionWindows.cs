@@ -22,10 +22,11 @@ namespace Instalador.Clases
         #region Overrides
         public override bool _Validate()
         {
-            bool lValido = false;
+            bool lValido = true;
 
             if (!Functions._RequisitivoVersionMinimaWindows())
             {
+                lValido = false;
                 EstadoProcesoDTS loRegistro = new EstadoProcesoDTS(this, EstadoValidacion.Error,
                     "Para poder actualizar a " + Params._NombreProducto + " deberá tener instalado un Windows 10 o superior.");
                 // Cleared so the entry isn't tied to any database.
@@ -33,7 +34,7 @@ namespace Instalador.Clases
                 _oProcesosActuaDTS._AddEstadoProceso(loRegistro);
             }
 
-            // Always false, even when Windows meets the requirement.
+            // False only when Windows doesn't meet the requirement.
             return lValido;
         }
         #endregion
