@@ -414,13 +414,14 @@ namespace Instalador.Clases
             if (lbOk)
             {
                 // The DBF must be deleted so it is regenerated from the XML with the new password.
-                // If deleting fails, the method returns without restoring the XML copy.
+                // If deleting fails, the XML copy is restored before returning.
                 string lcFicConfigDBF = Path.Combine(Params._Rutaservidor, "cfgclisrv.DBF");
                 lbOk = Functions._EliminarFichero(lcFicConfigDBF);
                 if (!lbOk)
                 {
                     _MsgError = "No se ha podido eliminar el fichero " + lcFicConfigDBF;
                     Functions._SaveLog(Params._LogFile, _MsgError, false, true);
+                    Functions._CopyFile(lcFileCopy, lcFile, true, false);
                     return false;
                 }
             }
