@@ -84,9 +84,9 @@ namespace Instalador.Clases
             }
             if (tdDataRow.Table.Columns.Contains("new_modified"))
             {
-                // A DBNull in new_modified makes Convert.ToDateTime return DateTime.MinValue, the
+                // A DBNull in new_modified yields DateTime.MinValue, the
                 // same as the default.
-                _NewModified = Convert.ToDateTime(tdDataRow["new_modified"]);
+                _NewModified = tdDataRow["new_modified"] == DBNull.Value ? DateTime.MinValue : Convert.ToDateTime(tdDataRow["new_modified"]);
             }
         }
 
@@ -126,7 +126,8 @@ namespace Instalador.Clases
                                 //cuando se solicita copiar todo por sistema no se comprueba si en la tabla que esa poblada o no
                                 //se vacia la talba y se repuebla por completo
                                 loSql.AppendFormat("TRUNCATE TABLE {0}; ", DB.SQLDatabaseReal(_DBReal, _Tabla));
-                                loSql.AppendFormat("INSERT INTO {0} ({1}) SELECT {1} FROM {2} ", DB.SQLDatabaseReal(_DBReal, _Tabla), _GetStringCampos(), DB.SQLDatabaseReal(tcDbOrigen, _Tabla));
+                                string lcCamposCopia = _GetStringCampos();
+                                loSql.AppendFormat("INSERT INTO {0} {1} SELECT {2} FROM {3} ", DB.SQLDatabaseReal(_DBReal, _Tabla), lcCamposCopia == "*" ? "" : "(" + lcCamposCopia + ")", lcCamposCopia, DB.SQLDatabaseReal(tcDbOrigen, _Tabla));
                             }
                             else
                             {
@@ -189,8 +190,8 @@ namespace Instalador.Clases
         //metodo para obteenr los campos de la tabla para crear la sentencia insert
         private string _GetStringCampos(string tcAlias="")
         {
-            // With no known columns the list falls back to "*", which needs both tables to have
-            // the same column order.
+            // With no known columns the list falls back to "*" ("a.*" with alias "a"), which needs
+            // both tables to have the same column order; the insert then names no columns.
             if (_Columnas != null && _Columnas.Count > 0)
             {
                 var laCampos = new List<string>();
@@ -209,7 +210,7 @@ namespace Instalador.Clases
                 }
                 return string.Join(", ", laCampos);
             }
-            return "*";
+            return String.IsNullOrEmpty(tcAlias) ? "*" : tcAlias + ".*";
         }
 
         //es la lista de campos internos que no se incluyen en la copia de la estructura, contenido o indices
@@ -245,12 +246,13 @@ namespace Instalador.Clases
                     // least one key.
                     if (toClaves.Count > 0) {
 
-                        string SQL = string.Format("INSERT INTO {0} ({4}) SELECT {5} FROM {1} a LEFT JOIN {0} b ON {2} WHERE b.{3} is null ",
+                        string lcCamposCopia = _GetStringCampos();
+                        string SQL = string.Format("INSERT INTO {0} {4} SELECT {5} FROM {1} a LEFT JOIN {0} b ON {2} WHERE b.{3} is null ",
                                                 DB.SQLDatabaseReal(_DBReal, _Tabla),
                                                 DB.SQLDatabaseReal(tcDbOrigen, _Tabla),
                                                 string.Join(" AND ", toClaves.Select(f => string.Format("a.{0} = b.{0}", f))),
                                                 toClaves.First(),
-                                                _GetStringCampos(),
+                                                lcCamposCopia == "*" ? "" : "(" + lcCamposCopia + ")",
                                                 _GetStringCampos("a")
                                                 );
                         //ejecutamos la instruccion
@@ -285,7 +287,7 @@ namespace Instalador.Clases
                     // tcCondicion is appended verbatim after the FROM, so it must be empty or a
                     // complete clause such as "WHERE ...".
                     string SQL = @"
-                                INSERT INTO " + DB.SQLDatabaseReal(_DBReal, _Tabla) + " (" + lcCampos + @")
+                                INSERT INTO " + DB.SQLDatabaseReal(_DBReal, _Tabla) + (lcCampos == "*" ? "" : " (" + lcCampos + ")") + @"
                                 SELECT " + lcCampos + " FROM " + DB.SQLDatabaseReal(tcDbOrigen, _Tabla) + @"  
                                 " + tcCondicion;
                         //ejecutamos la instruccion
