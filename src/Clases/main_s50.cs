@@ -1131,17 +1131,32 @@ namespace Instalador.Clases
 
             Assembly assembly = null;
             string lcPathFileName = Path.Combine(tcRuta, tcLibreria);
+            AppDomain loDomain = null;
             try
             {
                 // The bytes are loaded through a freshly created AppDomain, and any failure here
                 // is swallowed; the result is always replaced by the LoadFrom below, so only
                 // LoadFrom decides what is returned.
-                assembly = AppDomain.CreateDomain(lcPathFileName).Load(File.ReadAllBytes(lcPathFileName));
+                loDomain = AppDomain.CreateDomain(lcPathFileName);
+                assembly = loDomain.Load(File.ReadAllBytes(lcPathFileName));
             }
             catch (Exception ex)
             {
                 string mensaje = ex.Message;
                 assembly = null;
+            }
+            finally
+            {
+                if (loDomain != null)
+                {
+                    try
+                    {
+                        AppDomain.Unload(loDomain);
+                    }
+                    catch
+                    {
+                    }
+                }
             }
 
             try
