@@ -68,19 +68,29 @@ namespace Instalador.ClasesInstalar
             bool lResultado = true;
 
             string cRuta = "";
-            cRuta = System.Environment.GetFolderPath(Environment.SpecialFolder.ProgramFiles);
-            cRuta = System.Environment.GetFolderPath(Environment.SpecialFolder.ProgramFilesX86);
-            DirectoryInfo oDir = new DirectoryInfo(@"C:\Program Files\Microsoft SQL Server");
-            // Each subfolder holding MSSQL\Binn\sqlservr.exe gets a program rule named _Prefijo
-            // plus the folder name. A missing SQL Server folder throws here and is logged by
-            // _Firewall.
-            foreach (var oDirInst in oDir.GetDirectories())
+            string[] aBases = { System.Environment.GetFolderPath(Environment.SpecialFolder.ProgramFiles),
+                                System.Environment.GetFolderPath(Environment.SpecialFolder.ProgramFilesX86) };
+            foreach (string cBase in aBases)
             {
-                cRuta = Path.Combine(oDir.FullName, oDirInst.Name);
-                cRuta = Path.Combine(cRuta, @"MSSQL\Binn\sqlservr.exe");
-                if (File.Exists(cRuta))
+                if (String.IsNullOrEmpty(cBase))
                 {
-                    AuthorizeApplication(_Prefijo + oDirInst.Name, cRuta, NET_FW_SCOPE_.NET_FW_SCOPE_ALL);
+                    continue;
+                }
+                DirectoryInfo oDir = new DirectoryInfo(Path.Combine(cBase, "Microsoft SQL Server"));
+                // Each subfolder holding MSSQL\Binn\sqlservr.exe gets a program rule named _Prefijo
+                // plus the folder name. A missing SQL Server folder is skipped.
+                if (!oDir.Exists)
+                {
+                    continue;
+                }
+                foreach (var oDirInst in oDir.GetDirectories())
+                {
+                    cRuta = Path.Combine(oDir.FullName, oDirInst.Name);
+                    cRuta = Path.Combine(cRuta, @"MSSQL\Binn\sqlservr.exe");
+                    if (File.Exists(cRuta))
+                    {
+                        AuthorizeApplication(_Prefijo + oDirInst.Name, cRuta, NET_FW_SCOPE_.NET_FW_SCOPE_ALL);
+                    }
                 }
             }
             return lResultado;
