@@ -866,23 +866,25 @@ namespace Instalador.Forms {
         /// Skips pages with _Visible false; the index setter keeps the result inside the list.
         /// </summary>
         private void ObtenerPaginaSiguiente() {
-            _nPaginaActiva++;
-            while (_nPaginaActiva < _ListaPaginas.Count) {
-                if (_ListaPaginas[_nPaginaActiva]._Visible == true) {
+            int nPagina = _nPaginaActiva + 1;
+            while (nPagina < _ListaPaginas.Count) {
+                if (_ListaPaginas[nPagina]._Visible == true) {
                     break;
                 }
-                _nPaginaActiva++;
+                nPagina++;
             }
+            _nPaginaActiva = nPagina;
         }
 
         private void ObtenerPaginaAnterior() {
-            _nPaginaActiva--;
-            while (_nPaginaActiva >= 0) {
-                if (_ListaPaginas[_nPaginaActiva]._Visible == true) {
+            int nPagina = _nPaginaActiva - 1;
+            while (nPagina >= 0) {
+                if (_ListaPaginas[nPagina]._Visible == true) {
                     break;
                 }
-                _nPaginaActiva--;
+                nPagina--;
             }
+            _nPaginaActiva = nPagina;
         }
 
         protected override CreateParams CreateParams {
