@@ -472,7 +472,7 @@ namespace Instalador.Forms
 
             // For a migration, the page after this one is marked unloaded and its control dropped
             // so it is rebuilt on entry, unless that page is the DTS validation page.
-            if (Params._TipoAplicacionActualizacion == TipoAplicacionActualizacion.Zallavia && _ListaPaginas[_PaginaActiva + 1]._ClasePagina != "Instalador.UserControls.ActuaDTSValidacion")
+            if (Params._TipoAplicacionActualizacion == TipoAplicacionActualizacion.Zallavia && _PaginaActiva + 1 < _ListaPaginas.Count() && _ListaPaginas[_PaginaActiva + 1]._ClasePagina != "Instalador.UserControls.ActuaDTSValidacion")
             {
                 _ListaPaginas[_PaginaActiva + 1]._Cargada = false;
                 _ListaPaginas[_PaginaActiva + 1]._ControlPagina = null;
