@@ -71,9 +71,9 @@ namespace Instalador.ProcesosAdicionales
                 { " tabla modulos", nameof(ActualizarCampoSmallprof) }
             };
 
-            // The result of Execute is ignored, so this step always reports success even when a
-            // sub-step failed.
-            Execute(ldicProcesos);
+            // The result of Execute is returned, so this step reports failure when a sub-step
+            // failed.
+            lbReturn = Execute(ldicProcesos);
 
             return lbReturn;
         }
@@ -91,7 +91,7 @@ namespace Instalador.ProcesosAdicionales
                 { " campo logo", nameof(ActualizarCampoLogo) }
             };
 
-            Execute(ldicProcesos);
+            lbReturn = Execute(ldicProcesos);
 
             return lbReturn;
         }
@@ -115,8 +115,8 @@ namespace Instalador.ProcesosAdicionales
                     // reported as done. An exception thrown by the invoked method comes back
                     // wrapped, so Message shows the wrapper's text.
                     var loProceso = loType.GetMethod(ldicProc.Value, (System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance));
-                    if (loProceso != null)
-                        loProceso.Invoke(this, null);
+                    if (loProceso != null && Equals(loProceso.Invoke(this, null), false))
+                        throw new InvalidOperationException(DB.Error_Message);
                     NotificarProgreso($"   El subproceso 'Proceso actualizacion {ldicProc.Key}' se ha ejecutado correctamente.");
                 }
                 catch (Exception loErr)
