@@ -66,9 +66,8 @@ namespace Instalador.ProcesosAdicionales
                 { " tabla modulos", nameof(RevisarAddonsBase) }
             };
 
-            // The result is ignored, so this step reports success even if RevisarAddonsBase
-            // throws.
-            Execute(ldicProcesos);
+            // The step reports failure if RevisarAddonsBase throws.
+            lbReturn = Execute(ldicProcesos);
 
             return lbReturn;
         }
