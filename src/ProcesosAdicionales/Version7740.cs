@@ -132,9 +132,7 @@ namespace Instalador.ProcesosAdicionales
             bool result = true;
             var _dicProcesos = new Dictionary<string, string>();
             _dicProcesos.Add(" de comprobación de utilización de Sage Contacts y Sage Capture", "ComprobarUtilizacionContactsCapture");
-            // The result of Execute is ignored, so this group always returns true. Failures show
-            // up only in the progress messages.
-            Execute(_dicProcesos);
+            result = Execute(_dicProcesos);
             return result;
         }
 
@@ -147,7 +145,7 @@ namespace Instalador.ProcesosAdicionales
             bool result = true;
             var _dicProcesos = new Dictionary<string, string>();
             _dicProcesos.Add(" de proveedores", "ActualizarProveedoresModelo349");
-            Execute(_dicProcesos);
+            result = Execute(_dicProcesos);
             return result;
         }
 
@@ -160,7 +158,7 @@ namespace Instalador.ProcesosAdicionales
             bool result = true;
             var _dicProcesos = new Dictionary<string, string>();
             _dicProcesos.Add(" de actualizar la tabla TABRELNET", "ActualizarTablaTABRELNET");
-            Execute(_dicProcesos);
+            result = Execute(_dicProcesos);
             return result;
         }
 
@@ -182,9 +180,11 @@ namespace Instalador.ProcesosAdicionales
                     // protected internal and private step methods are found. A name that matches
                     // no method invokes nothing and is still reported as run correctly.
                     MethodInfo _method = _thisType.GetMethod(_aux.Value, BindingFlags.NonPublic | BindingFlags.Instance);
-                    // Return values of the invoked steps are discarded. Only an exception counts
-                    // as a failure of the step.
-                    _method?.Invoke(this, null);
+                    // A step that returns false fails as an exception does.
+                    if (false.Equals(_method?.Invoke(this, null)))
+                    {
+                        throw new InvalidOperationException(DB.Error_Message);
+                    }
                     NotificarProgreso("   El subproceso 'Proceso actualizacion " + _aux.Key + "' se ha ejecutado correctamente.");
                 }
                 catch (Exception ex)
@@ -242,8 +242,7 @@ namespace Instalador.ProcesosAdicionales
                          " INNER JOIN [" + _cDatabase + "].sys.columns c ON c.default_object_id = i.object_id AND c.name = 'ULTFECENV' " + Environment.NewLine +
                          " INNER JOIN [" + _cDatabase + "].sys.tables t ON t.object_id = i.parent_object_id AND t.name = 'TABRELNET' " + Environment.NewLine;
                 DB.SQLExec(cQuery, ref _dataTable, 0);
-                // If no default constraint is bound to ULTFECENV, no statement is run and the
-                // column is kept.
+                // If no default constraint is bound to ULTFECENV, only the column is dropped.
                 if(_dataTable.Rows.Count > 0)
                 {
                     foreach (DataRow _row in _dataTable.Rows)
@@ -262,6 +261,10 @@ namespace Instalador.ProcesosAdicionales
                     {
                         NotificarProgreso("(ERROR)    Se ha producido un error en el subproceso 'ActualizarTablaTABRELNET' revisando columnas'." + Environment.NewLine + DB.Error_Message);
                     }
+                }
+                else if (!DB.SQLExec(" ALTER TABLE [" + _cDatabase + "].[dbo].[" + _ctable + "] DROP COLUMN ULTFECENV "))
+                {
+                    NotificarProgreso("(ERROR)    Se ha producido un error en el subproceso 'ActualizarTablaTABRELNET' revisando columnas'." + Environment.NewLine + DB.Error_Message);
                 }
             }
 
