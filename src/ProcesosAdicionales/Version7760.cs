@@ -48,8 +48,8 @@ namespace Instalador.ProcesosAdicionales
         }
 
         /// <summary>
-        /// Only Comunes and Gestion do work. Addon and any other action return false without
-        /// touching a database.
+        /// Only Comunes and Gestion do work. Addon has no steps, and any other action returns false
+        /// without touching a database.
         /// </summary>
         public override bool _Execute(InfoGrupo toInfoGrupo, AccionProcesoAdicional toAction)
         {
@@ -60,7 +60,7 @@ namespace Instalador.ProcesosAdicionales
             {
                 case AccionProcesoAdicional.Comunes: lbReturn = ExecuteProcesosComunes(); break;
                 case AccionProcesoAdicional.Gestion: lbReturn = ExecuteProcesosGestion(); break;
-                case AccionProcesoAdicional.Addon: break;
+                case AccionProcesoAdicional.Addon: lbReturn = ExecuteProcesosAddon(); break;
             }
 
             return lbReturn;
@@ -79,7 +79,7 @@ namespace Instalador.ProcesosAdicionales
                 { " de actualización campo GUID_ID en tabla EMPRESA","ActualizarEmpresaGuidId" }
             };
 
-            Execute(dic);
+            lbReturn = Execute(dic);
 
             return lbReturn;
         }
@@ -95,7 +95,7 @@ namespace Instalador.ProcesosAdicionales
             dicProcesosGestion.Add(" de actualización tabla NIVEL4. Modificación cuenta de situación de cuentas a nivel 4", "ActualizarCuentasNivel4");
             dicProcesosGestion.Add(" de actualización tabla NIVEL4. Modificación nombre de cuentas a nivel 4", "ActualizarNombresNivel4");
             dicProcesosGestion.Add(" de actualización tabla NIVEL3. Modificación nombre de cuentas a nivel 3", "ActualizarNombresNivel3");
-            Execute(dicProcesosGestion);
+            lbReturn = Execute(dicProcesosGestion);
 
             return lbReturn;
         }
@@ -105,7 +105,7 @@ namespace Instalador.ProcesosAdicionales
             bool lbReturn = true;
 
             Dictionary<string, string> dicProcesosAddon = new Dictionary<string, string>();
-            Execute(dicProcesosAddon);
+            lbReturn = Execute(dicProcesosAddon);
 
             return lbReturn;
         }
@@ -113,8 +113,7 @@ namespace Instalador.ProcesosAdicionales
         #region Procesos
 
         /// <summary>
-        /// Returns false only when a sub-process throws. The bool a sub-process returns is not
-        /// inspected, so its own failures show up only through the messages it reports itself.
+        /// Returns false when a sub-process throws or returns false.
         /// </summary>
         private bool Execute(Dictionary<string, string> toDictProcesos)
         {
@@ -130,7 +129,10 @@ namespace Instalador.ProcesosAdicionales
                     MethodInfo method = type.GetMethod(definicion.Value, BindingFlags.Instance | BindingFlags.NonPublic);
                     // Exceptions thrown inside the invoked method arrive wrapped by reflection.
                     // The message logged below is the wrapper's, not the inner one.
-                    method?.Invoke(this, null);
+                    if (false.Equals(method?.Invoke(this, null)))
+                    {
+                        throw new InvalidOperationException(DB.Error_Message);
+                    }
 
                     NotificarProgreso($"   El subproceso 'Proceso actualizacion {definicion.Key}' se ha ejecutado correctamente.");
                 }
@@ -185,9 +187,14 @@ namespace Instalador.ProcesosAdicionales
             // Copies the header's delivery-note date into each line's warranty date, matching
             // lines to headers on empresa, proveedor and numero. Only lines with a NULL garantia
             // are filled, so warranty dates already set are kept and a rerun does nothing.
-            DB.SQLExec($@"UPDATE d  SET d.garantia = c.fecha  FROM {DB.SQLDatabaseReal(tcDatabaseGestion, "D_ALBCOM")} AS d  INNER JOIN {DB.SQLDatabaseReal(tcDatabaseGestion, "C_ALBCOM")} AS c ON d.empresa = c.empresa AND d.proveedor = c.proveedor AND d.numero = c.numero  WHERE d.garantia IS NULL");
+            bool llReturn = DB.SQLExec($@"UPDATE d  SET d.garantia = c.fecha  FROM {DB.SQLDatabaseReal(tcDatabaseGestion, "D_ALBCOM")} AS d  INNER JOIN {DB.SQLDatabaseReal(tcDatabaseGestion, "C_ALBCOM")} AS c ON d.empresa = c.empresa AND d.proveedor = c.proveedor AND d.numero = c.numero  WHERE d.garantia IS NULL");
 
-            return true;
+            if (!llReturn)
+            {
+                NotificarProgreso($"(ERROR)    Se ha producido un error en el subproceso 'ActualizarTablaD_ALBCOM'." + Environment.NewLine + DB.Error_Message);
+            }
+
+            return llReturn;
         }
 
         private bool InsertarCuentasNivel4()
@@ -195,7 +202,7 @@ namespace Instalador.ProcesosAdicionales
             bool llReturn = true;
             DataTable ldtSource = new DataTable();
             List<Cuenta> listaCuentas = new List<Cuenta>();
-            listaCuentas.Add(new Cuenta() { codigo = "5936", nombre = "Deterioro de valor de participaciones a corto plazo en otras empresas", ctasitua = "A05" });
+            listaCuentas.Add(new Cuenta() { codigo = "5936", nombre = "Deterioro de valor de participaciones a corto plazo en otras empresas", ctasitua = "A13" });
             listaCuentas.Add(new Cuenta() { codigo = "2936", nombre = "Deterioro de valor de participaciones a largo plazo en otras empresas", ctasitua = "A05" });
             listaCuentas.Add(new Cuenta() { codigo = "6634", nombre = "Pérdidas de otros instrumentos financieros", ctasitua = "" });
             listaCuentas.Add(new Cuenta() { codigo = "7634", nombre = "Beneficios de otros instrumentos financiero", ctasitua = "" });
