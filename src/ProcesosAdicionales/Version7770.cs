@@ -112,7 +112,7 @@ namespace Instalador.ProcesosAdicionales
                 {" de limpieza de tabla CONFIG", "ActualizarConfig" },
             };
 
-            this.Execute(ldicProcesos);
+            lbCorrecto = this.Execute(ldicProcesos);
 
             return lbCorrecto;
         }
@@ -130,7 +130,7 @@ namespace Instalador.ProcesosAdicionales
                 {" de actualización de % reparto en giros de albaranes de venta y en albaranes de compra", "ActualizarPrcRepartoGirosAlbaranes" }
             };
 
-            this.Execute(ldicProcesos);
+            lbCorrecto = this.Execute(ldicProcesos);
 
             return lbCorrecto;
         }
@@ -147,7 +147,7 @@ namespace Instalador.ProcesosAdicionales
                 {" de limpieza de tabla CONFIG de OFFLINE", "ActualizarConfigOffline" },
             };
 
-            this.Execute(ldicProcesos);
+            lbCorrecto = this.Execute(ldicProcesos);
 
             return lbCorrecto;
         }
@@ -171,7 +171,13 @@ namespace Instalador.ProcesosAdicionales
                     MethodInfo loMethod = loType.GetMethod(loPros.Value, BindingFlags.Instance | BindingFlags.NonPublic);
 
                     // Método sin parámetros
-                    loMethod?.Invoke(this, null);
+                    bool lbResultado = loMethod != null && (bool)loMethod.Invoke(this, null);
+                    if (!lbResultado)
+                    {
+                        lbCorrecto = false;
+                        this.NotificarProgreso($"(ERROR)    Se ha producido un error en el subproceso 'Proceso actualización {loPros.Key}'.");
+                        continue;
+                    }
                     // A failure inside a process reaches the catch block wrapped in
                     // TargetInvocationException. The text reported is that wrapper's message.
                     this.NotificarProgreso($"   El subproceso 'Proceso actualizacion {loPros.Key}' se ha ejecutado correctamente.");
