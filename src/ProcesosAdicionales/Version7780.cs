@@ -120,6 +120,7 @@ namespace Instalador.ProcesosAdicionales
                     break;
 
                 case AccionProcesoAdicional.Addon:
+                    lbReturn = this.ExecuteProcesosAddon();
                     break;
             }
 
@@ -142,9 +143,7 @@ namespace Instalador.ProcesosAdicionales
             loDictProcesos.Add(" de actualización de tipo de iva", nameof(this.ActualizarTiposImp));
             loDictProcesos.Add(" de revisión de tabla AccesoGrup", nameof(this.RevisarAccesoGrup));
 
-            // This method always returns true, whatever Execute reports; a failed sub-step only
-            // appears in the progress messages.
-            this.Execute(loDictProcesos);
+            lbReturn = this.Execute(loDictProcesos);
 
             return lbReturn;
         }
@@ -165,7 +164,7 @@ namespace Instalador.ProcesosAdicionales
             Dictionary<string, string> loDictProcesos = new Dictionary<string, string>();
             loDictProcesos.Add("de actualización de la tabla MOD347I", nameof(ActualizarTablaMod347i));
 
-            this.Execute(loDictProcesos);
+            lbReturn = this.Execute(loDictProcesos);
 
             return lbReturn;
         }
@@ -176,7 +175,7 @@ namespace Instalador.ProcesosAdicionales
 
             Dictionary<string, string> loDictProcesos = new Dictionary<string, string>();
 
-            this.Execute(loDictProcesos);
+            lbReturn = this.Execute(loDictProcesos);
 
             return lbReturn;
         }
@@ -198,7 +197,10 @@ namespace Instalador.ProcesosAdicionales
                 try
                 {
                     MethodInfo oMethodInfo = oType.GetMethod(loProcess.Value, BindingFlags.NonPublic | BindingFlags.Instance);
-                    oMethodInfo?.Invoke(this, null);
+                    if (false.Equals(oMethodInfo?.Invoke(this, null)))
+                    {
+                        throw new InvalidOperationException(DB.Error_Message);
+                    }
                     NotificarProgreso($"   El subproceso 'Proceso actualizacion {loProcess.Key}' se ha ejecutado correctamente.");
                 }
                 catch (Exception ex)
