@@ -117,7 +117,7 @@ namespace Instalador.ProcesosAdicionales
                 { " de revisar escritorio Servicios Conectados","RevisarEscritorio" },
             };
 
-            Execute(loDictionary);
+            lbReturn = Execute(loDictionary);
 
             return lbReturn;
         }
@@ -141,7 +141,7 @@ namespace Instalador.ProcesosAdicionales
                 { "de actualización de campo existente IMP_CDEST en GESTION!C_COMUNI", "ActualizarImpCDestComunica" },
             };
 
-            Execute(loDictionary);
+            lbReturn = Execute(loDictionary);
 
             return lbReturn;
         }
@@ -155,7 +155,7 @@ namespace Instalador.ProcesosAdicionales
                 { " de importación de configuración SMTP de Usuario SUPERVISOR a OFFLINE", "ActualizarOfflineConfigSmtp" },
             };
 
-            Execute(loDictionary);
+            lbReturn = Execute(loDictionary);
 
             return lbReturn;
         }
@@ -179,10 +179,13 @@ namespace Instalador.ProcesosAdicionales
                 {
                     // Methods are looked up by name among private instance members, so each
                     // dictionary value must match a method name exactly. A missing method is only
-                    // reported and does not turn the result to false. The bool each step returns
-                    // is ignored; only an exception marks a step as failed.
+                    // reported and does not turn the result to false. A step that returns false
+                    // fails as an exception does.
                     MethodInfo loMethod = loType.GetMethod(loValue.Value, System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance);
-                    loMethod?.Invoke(this, null);
+                    if (false.Equals(loMethod?.Invoke(this, null)))
+                    {
+                        throw new InvalidOperationException(DB.Error_Message);
+                    }
 
                     if (loMethod == null)
                     {
@@ -752,7 +755,7 @@ namespace Instalador.ProcesosAdicionales
                     // Parts are read in the order address, postcode, town, province. Example: "C/
                     // Mayor 1, 28001, Madrid, Madrid" gives direccion "C/ Mayor 1 @@ -1" and
                     // cpostal "28001 @@ -1"; extra parts beyond the fourth are ignored.
-                    string[] lcEnvio = lcEmail.Split(',');
+                    string[] lcEnvio = Convert.ToString(dtrow["imp_cdest"]).Trim().Split(',');
 
                     string lcDireccion = lcEnvio.Length > 0 ? lcEnvio[0].Trim() + " @@ -1" : "";
                     string lcCpostal = lcEnvio.Length > 1 ? lcEnvio[1].Trim() + " @@ -1" : "";
@@ -766,6 +769,10 @@ namespace Instalador.ProcesosAdicionales
                         "\"poblacion\": " + "\""+ lcPoblacion+ "\""  + "," +
                         "\"provincia\": " + "\""+ lcProvincia+ "\""  + "," +
                         "\"cpostal\": " + "\"" + lcCpostal + "\"" + " } ";
+                }
+                else
+                {
+                    continue;
                 }
 
                 loSql.Clear();
