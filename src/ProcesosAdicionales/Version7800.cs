@@ -165,7 +165,7 @@ namespace Instalador.ProcesosAdicionales
             loDictProcesos.Add(" de actualización de estado de nuevos opcflags", nameof(this.ActualizarEstadoNuevosOpcflags));
             loDictProcesos.Add(" de actualizacion de estado de nuevas variables para ultimos costes", nameof(this.ActualizarVariableUltimosCostes));
 
-            this.Execute(loDictProcesos);
+            lbReturn = this.Execute(loDictProcesos);
 
             return lbReturn;
         }
@@ -194,7 +194,7 @@ namespace Instalador.ProcesosAdicionales
             loDictProcesos.Add(" de actualización de últimos costes", nameof(this.ActualizarUltimosCostes));
             loDictProcesos.Add(" de actualizacion de nuevos campos de depósito de cuentas", nameof(ActualizarCamposDepositoCuentas));
             loDictProcesos.Add(" de actualizacion de plantillas de comunicados", nameof(this.ActualizarPlantillasComunicados));
-            this.Execute(loDictProcesos);
+            lbReturn = this.Execute(loDictProcesos);
 
             return lbReturn;
         }
@@ -222,11 +222,16 @@ namespace Instalador.ProcesosAdicionales
                 try
                 {
                     MethodInfo oMethodInfo = oType.GetMethod(loProcess.Value, BindingFlags.NonPublic | BindingFlags.Instance);
-                    oMethodInfo?.Invoke(this, null);
+                    object loResultado = oMethodInfo?.Invoke(this, null);
 
                     if (oMethodInfo == null)
                     {
                         NotificarError($"El método {loProcess.Value} no existe en {this._Descripcion}");
+                    }
+                    else if (false.Equals(loResultado))
+                    {
+                        lbOK = false;
+                        NotificarProgreso($"(ERROR)    El subproceso 'Proceso actualización {loProcess.Key}' no se ha ejecutado correctamente.");
                     }
                     else
                     {
@@ -357,7 +362,7 @@ namespace Instalador.ProcesosAdicionales
         /// <returns></returns>
         private bool ActualizarVariableUltimosCostes()
         {
-            bool lbReturn = false;
+            bool lbReturn = true;
             object loValor = null;
             // Creates AVISO_ULTCOST as a logical variable set to true only when it does not exist,
             // so an existing value is kept.
