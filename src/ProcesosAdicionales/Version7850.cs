@@ -102,7 +102,7 @@ namespace Instalador.ProcesosAdicionales
                 { " de actualizar tabla CONFIG", "UpdateTableConfig" }
             };
 
-            Execute(dicProcesos);
+            bResultado = Execute(dicProcesos);
 
             return bResultado;
         }
@@ -116,7 +116,7 @@ namespace Instalador.ProcesosAdicionales
                 { " de revisión de plantillas de documentos", "RevisarCamposGESTION_D_PLANTLIN" }
             };
 
-            Execute(dicProcesos);
+            bResultado = Execute(dicProcesos);
 
             return bResultado;
         }
@@ -128,16 +128,15 @@ namespace Instalador.ProcesosAdicionales
             Dictionary<string, string> dicProcesos = new Dictionary<string, string>();
             dicProcesos.Add(" de revisión de campos nuevos en FACTUCERT!ANFACTUVEN", "RevisarCamposANFACTUVEN_FACTUCERT");
 
-            Execute(dicProcesos);
+            bResultado = Execute(dicProcesos);
 
             return bResultado;
         }
         /// <summary>
         /// Runs each entry only if _EjecutarMetodo approves it. Every entry has its own try/catch,
-        /// so an exception in one subprocess is reported and the next one still runs. Only an
-        /// exception sets the result to false. Errors that a subprocess reports itself, or returns,
-        /// leave the result unchanged. A name with no matching method is skipped by the
-        /// null-conditional call but is still reported as executed.
+        /// so an exception in one subprocess is reported and the next one still runs. An exception
+        /// or a false result sets the result to false. A name with no matching method is skipped
+        /// by the null-conditional call but is still reported as executed.
         /// </summary>
         private bool Execute(Dictionary<string, string> toDictProcesos)
         {
@@ -151,7 +150,10 @@ namespace Instalador.ProcesosAdicionales
                     if (_EjecutarMetodo(new ProcesoParams(this, item.Value, _nVersion, _oInfoGrupo)))
                     {
                         var method = type.GetMethod(item.Value, BindingFlags.NonPublic | BindingFlags.Instance);
-                        method?.Invoke(this, null);
+                        if (false.Equals(method?.Invoke(this, null)))
+                        {
+                            throw new InvalidOperationException(DB.Error_Message);
+                        }
                         NotificarProgreso("   El subproceso 'Proceso actualizacion " + item.Key + "' se ha ejecutado correctamente.");
                     }
                     else
@@ -209,7 +211,7 @@ namespace Instalador.ProcesosAdicionales
 
             if (!DB._SQLExisteCampo("GRUPOSEMP", "ZALLAVIASYS", "PRDSUSID"))
             {
-                if (!DB.SQLExec(" ALTER TABLE [ZALLAVIASYS].[dbo].[gruposemp]   ADD PRDUSID TEXT NOT NULL CONSTRAINT  [df__zallaviasys__gruposemp__prdsusid]  DEFAULT ('')"))
+                if (!DB.SQLExec(" ALTER TABLE [ZALLAVIASYS].[dbo].[gruposemp]   ADD PRDSUSID TEXT NOT NULL CONSTRAINT  [df__zallaviasys__gruposemp__prdsusid]  DEFAULT ('')"))
                 {
                     NotificarProgreso("(ERROR)    Se ha producido un error al crear el campo PRDSUSID en GRUPOSEMP " + Environment.NewLine + DB.Error_Message);
                 }
