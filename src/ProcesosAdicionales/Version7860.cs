@@ -83,7 +83,7 @@ namespace Instalador.ProcesosAdicionales
                 { " de actualización tabla COMUNES!BROWSEREXTPOS campo PROPERTIES", "ActualizarPropertiesBrowserExtPos" }
             };
 
-            Execute(dicProcesos);
+            bResultado = Execute(dicProcesos);
 
             return bResultado;
         }
