@@ -75,7 +75,7 @@ namespace Instalador.ProcesosAdicionales
             Dictionary<string, string> dicProcesos = new Dictionary<string, string> {
                                                                                         { " de actualización de las opciones especiales", "ActualizaOpcionesEspeciales"}
                                                                                     };
-            Execute(dicProcesos);
+            lbOk = Execute(dicProcesos);
 
             return lbOk;
         }
@@ -92,7 +92,7 @@ namespace Instalador.ProcesosAdicionales
             dicProcesos.Add(" de revisión de códigos postales", "RevisarCodigosPostales");
             dicProcesos.Add(" de revisión de conirpf de congasing 13", "RevisarConIRPF13");
             
-            Execute(dicProcesos);
+            lbOk = Execute(dicProcesos);
 
             return lbOk;
         }
@@ -119,10 +119,18 @@ namespace Instalador.ProcesosAdicionales
                 {
                     if (_EjecutarMetodo(new ProcesoParams(this, proceso.Value, _nVersion, _oInfoGrupo)))
                     {
-                        // The invoked method's bool result is discarded, so only an exception
-                        // counts as failure here.
-                        type.GetMethod(proceso.Value, BindingFlags.NonPublic | BindingFlags.Instance)?.Invoke(this, null); 
-                        NotificarProgreso("   El subproceso 'Proceso actualizacion " + proceso.Key + "' se ha ejecutado correctamente.");
+                        // A false result from the invoked method, or an exception, counts as
+                        // failure here.
+                        object loResultado = type.GetMethod(proceso.Value, BindingFlags.NonPublic | BindingFlags.Instance)?.Invoke(this, null); 
+                        if (loResultado is bool && !(bool)loResultado)
+                        {
+                            lbOk = false;
+                            NotificarProgreso("(ERROR)    Se ha producido un error en el subproceso 'Proceso actualización " + proceso.Key + "'.");
+                        }
+                        else
+                        {
+                            NotificarProgreso("   El subproceso 'Proceso actualizacion " + proceso.Key + "' se ha ejecutado correctamente.");
+                        }
                     }
                     else
                     {
