@@ -169,6 +169,7 @@ namespace Instalador.UserControls
             cmbOrigen.ValueMember = "Key";
             cmbOrigen.SelectedValue = eOrigen;
             
+            TipoActualizacion eTipoActua = Params._TipoActualizacion;
             cmbTipoActua.DataSource = null;
             cmbTipoActua.Items.Clear();
             SortedDictionary<TipoActualizacion, string> oDicTActua = new SortedDictionary<TipoActualizacion, string>();
@@ -179,6 +180,7 @@ namespace Instalador.UserControls
             cmbTipoActua.DataSource = new BindingSource(oDicTActua, null);
             cmbTipoActua.DisplayMember = "Value";
             cmbTipoActua.ValueMember = "Key";
+            cmbTipoActua.SelectedValue = eTipoActua;
 
             // The fields are set directly because these values come from Params already.
             _cRutaTerminal = Params._Rutaterminal;
@@ -187,7 +189,7 @@ namespace Instalador.UserControls
             // step. _Avanzado comes last, so the final ControlPaneles call sees both the origin
             // and the mode.
             _TipoOrigen = eOrigen;
-            _TipoActualizacion = Params._TipoActualizacion;
+            _TipoActualizacion = eTipoActua;
             _RutaInstall = Params._Rutainstall;
             _Avanzado = Params._ActuaAvanzado;
             
