@@ -23,12 +23,12 @@ namespace Instalador.UserControls
             set { _cMensajeError = value; }
         }
 
-        public UserWebBrowser()
+        public UserWebBrowser() : this("")
         {
         }
         /// <summary>
-        /// Only this constructor wires the handlers and the emulation check. new UserWebBrowser()
-        /// binds to the parameterless overload, which does neither.
+        /// This constructor wires the handlers and the emulation check. new UserWebBrowser()
+        /// binds to the parameterless overload, which delegates here.
         /// </summary>
         public UserWebBrowser(string tcUrl="")
         {
@@ -110,7 +110,6 @@ namespace Instalador.UserControls
 
             try
             {
-                this.Navigate(_cUrl);
                 oResultado._Ok = true;
             }
             catch (System.Exception ex)
@@ -128,6 +127,18 @@ namespace Instalador.UserControls
             if (!e.Cancelled && e.Error == null)
             {
                 oResultado oResultado = ((oResultado)e.Result);
+                if (oResultado._Ok)
+                {
+                    try
+                    {
+                        this.Navigate(_cUrl);
+                    }
+                    catch (System.Exception ex)
+                    {
+                        _cMensajeError = "No se ha podido cargar." + Environment.NewLine + ex.Message;
+                        oResultado._Ok = false;
+                    }
+                }
                 _lNavigateOk = oResultado._Ok;
             }
         }
