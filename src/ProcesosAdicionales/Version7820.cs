@@ -100,9 +100,7 @@ namespace Instalador.ProcesosAdicionales
                 {" de revisión del campo MAYUS de las tablas IVACJRESII, IVACJSOSII", "RevisarCampoMayusComunesSII" }
             };
 
-            // The result of Execute is ignored, so this method always returns true even when a
-            // step throws.
-            Execute(diHilosAEjecutar);
+            llOk = Execute(diHilosAEjecutar);
 
             return llOk;
         }
@@ -130,7 +128,7 @@ namespace Instalador.ProcesosAdicionales
                 {" de revisión del campo MAYUS de las tablas IVAREPSII, IVASOPSII, IVAEXESII", "RevisarCampoMayusGestionSII" }
              };
 
-            Execute(diHilosAEjecutar);
+            llOk = Execute(diHilosAEjecutar);
 
             return llOk;
         }
@@ -154,10 +152,11 @@ namespace Instalador.ProcesosAdicionales
                     // one public or static makes the lookup return null and the step is reported
                     // as missing instead of run.
                     var foundMethod = thisType.GetMethod(item.Value, BindingFlags.NonPublic | BindingFlags.Instance);
-                    // The bool each step returns is thrown away here; only an exception marks the
-                    // step as failed, so a step that returns false is still reported as executed
-                    // correctly.
-                    foundMethod?.Invoke(this, null);
+                    // A step that returns false fails as an exception does.
+                    if (false.Equals(foundMethod?.Invoke(this, null)))
+                    {
+                        throw new InvalidOperationException(DB.Error_Message);
+                    }
 
                     if (foundMethod == null)
                     {
