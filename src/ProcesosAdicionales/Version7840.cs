@@ -62,9 +62,7 @@ namespace Instalador.ProcesosAdicionales
             dictProcesos.Add(" de discontinuar CyriNia", "DiscontinuarCyriNia");
             dictProcesos.Add(" de eliminar ecommerce y preventa", "EliminarModulosSDI");
 
-            // The flag returned by Execute is ignored, so this method always returns true even
-            // when a sub-step reported an error.
-            Execute(dictProcesos);
+            ok = Execute(dictProcesos);
 
             return ok;
         }
@@ -103,8 +101,11 @@ namespace Instalador.ProcesosAdicionales
                     {
                         // Only private instance methods are found; if no method has the stored
                         // name, the null-conditional skips the call and the success message is
-                        // still reported. Any return value of the invoked method is discarded.
-                        vType.GetMethod(vKVP.Value, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic)?.Invoke(this, null);
+                        // still reported. A step that returns false fails as an exception does.
+                        if (false.Equals(vType.GetMethod(vKVP.Value, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic)?.Invoke(this, null)))
+                        {
+                            throw new InvalidOperationException(DB.Error_Message);
+                        }
                         NotificarProgreso("   El subproceso 'Proceso actualizacion " + vKVP.Key + "' se ha ejecutado correctamente.");
                     }
                     else
