@@ -39,6 +39,10 @@ namespace Instalador.Tests
             Assert.Equal(new[] { "ProcesoAsientosPredefinidos", "Version7790", "Version7800", "Version7820", "Version7840", "Version7850" }, loProcesos.Select(x => x._Nombre));
             Assert.Equal("7840", loProcesos.Single(x => x._Nombre == "Version7840")._Version);
             Assert.Empty(Actualizar._ProcesosAdicionales(TipoProcesoAdicional.PreProceso));
+
+            // Sin SQL Server los pasos de gestión de la 7760 fallan, y el proceso con ellos; la acción Addon de la 7780 no tiene pasos.
+            Assert.False(new Instalador.ProcesosAdicionales.Version7760()._Execute(new InfoGrupo { _EjercicioActual = new InfoBd { _bd = "GEST0001" } }, AccionProcesoAdicional.Gestion));
+            Assert.True(new Instalador.ProcesosAdicionales.Version7780()._Execute(new InfoGrupo(), AccionProcesoAdicional.Addon));
         }
 
         [Fact]
@@ -91,6 +95,16 @@ namespace Instalador.Tests
             // Sin SQL Server cada copia acaba en incidencia; clientes no es de ninguna pasada.
             Assert.Empty(loActualizar._CopiarTablasCambiadas(loBd, "COMU0001_ACT", new InfoGrupo { _ComunesInfo = loBd }));
             Assert.Equal(new[] { "opcesp", "menu50", "listados" }, loCopiadas);
+
+            System.Data.DataTable loActTables = new System.Data.DataTable();
+            loActTables.Columns.Add("dbreal");
+            loActTables.Columns.Add("tabla");
+            foreach (string lcColumna in new[] { "estructura", "indices", "contenido", "nueva" })
+            {
+                loActTables.Columns.Add(lcColumna, typeof(bool));
+            }
+            loActTables.Columns.Add("new_modified", typeof(DateTime));
+            Assert.Equal(DateTime.MinValue, new Tabla(loActTables.Rows.Add("COMU0001", "opcesp", false, false, true, false, DBNull.Value))._NewModified);
         }
 
         [Fact]

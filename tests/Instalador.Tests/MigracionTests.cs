@@ -48,6 +48,15 @@ namespace Instalador.Tests
             Assert.DoesNotContain(loControlador._EstadoProcesos, x => x._Proceso == new ProcesoDTSFormatoComunes(loControlador)._Proceso);
             Assert.Equal("COMU0001", loControlador._XmlNodeListCFGCLISRV(Params._Rutaservidor)[0]["comunes"].InnerText);
             Assert.False(loControlador._Validate());
+
+            // Una pantalla modificada sólo en la carpeta de un add-on también para la migración.
+            File.Delete(Path.Combine(Params._Rutaservidor, "PRGS_MOD", "pantalla.scx"));
+            Directory.CreateDirectory(Path.Combine(Params._Rutaservidor, "MODULOS", "SERVEIS2", "PRGS_MOD"));
+            File.WriteAllText(Path.Combine(Params._Rutaservidor, "MODULOS", "SERVEIS2", "PRGS_MOD", "pantalla.scx"), "");
+            Directory.CreateDirectory(Path.Combine(_cCarpeta, "version"));
+            File.WriteAllText(Path.Combine(_cCarpeta, "version", GestionAddon._FicheroAddons), "[{\"Nombre\":\"SERVEIS2\",\"Nombre2\":\"Servicios\"}]");
+            Params._Rutainstall = _cCarpeta;
+            Assert.False(new ProcesoDTSPrgs_Mod(loControlador)._Validate());
         }
 
         [Fact]
