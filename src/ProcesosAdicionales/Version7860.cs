@@ -181,9 +181,9 @@ namespace Instalador.ProcesosAdicionales
         {
             // Both conditions are required: the CD version must be 7860 and the previous
             // installation below 7860.
-            bool u783 = Functions._GetVersionPart(Params._versionCd, 1) == 7860;
+            bool bVersion7860 = Functions._GetVersionPart(Params._versionCd, 1) == 7860;
             bool bPrevinstalado = Functions._GetVersionPart(Params._versionInstalacion, 1) < 7860;
-            if (!u783 || !bPrevinstalado) { return; }
+            if (!bVersion7860 || !bPrevinstalado) { return; }
 
             DataTable dt = new DataTable();
             // Rows already holding the target FieldsHash are excluded, so a repeated run only
