@@ -127,7 +127,7 @@ namespace Instalador.Clases
                                 //se vacia la talba y se repuebla por completo
                                 loSql.AppendFormat("TRUNCATE TABLE {0}; ", DB.SQLDatabaseReal(_DBReal, _Tabla));
                                 string lcCamposCopia = _GetStringCampos();
-                                loSql.AppendFormat("INSERT INTO {0} {1} SELECT {2} FROM {3} ", DB.SQLDatabaseReal(_DBReal, _Tabla), lcCamposCopia == "*" ? "" : "(" + lcCamposCopia + ")", lcCamposCopia, DB.SQLDatabaseReal(tcDbOrigen, _Tabla));
+                                loSql.AppendFormat("INSERT INTO {0}{1} SELECT {2} FROM {3} ", DB.SQLDatabaseReal(_DBReal, _Tabla), _GetColumnasInsert(lcCamposCopia), lcCamposCopia, DB.SQLDatabaseReal(tcDbOrigen, _Tabla));
                             }
                             else
                             {
@@ -213,6 +213,12 @@ namespace Instalador.Clases
             return String.IsNullOrEmpty(tcAlias) ? "*" : tcAlias + ".*";
         }
 
+        // The INSERT's column list for a list from _GetStringCampos: none for the "*" fallback.
+        private string _GetColumnasInsert(string tcCampos)
+        {
+            return tcCampos == "*" ? "" : " (" + tcCampos + ")";
+        }
+
         //es la lista de campos internos que no se incluyen en la copia de la estructura, contenido o indices
         private List<string> _GetCamposInternos()
         {
@@ -246,13 +252,12 @@ namespace Instalador.Clases
                     // least one key.
                     if (toClaves.Count > 0) {
 
-                        string lcCamposCopia = _GetStringCampos();
-                        string SQL = string.Format("INSERT INTO {0} {4} SELECT {5} FROM {1} a LEFT JOIN {0} b ON {2} WHERE b.{3} is null ",
+                        string SQL = string.Format("INSERT INTO {0}{4} SELECT {5} FROM {1} a LEFT JOIN {0} b ON {2} WHERE b.{3} is null ",
                                                 DB.SQLDatabaseReal(_DBReal, _Tabla),
                                                 DB.SQLDatabaseReal(tcDbOrigen, _Tabla),
                                                 string.Join(" AND ", toClaves.Select(f => string.Format("a.{0} = b.{0}", f))),
                                                 toClaves.First(),
-                                                lcCamposCopia == "*" ? "" : "(" + lcCamposCopia + ")",
+                                                _GetColumnasInsert(_GetStringCampos()),
                                                 _GetStringCampos("a")
                                                 );
                         //ejecutamos la instruccion
@@ -287,7 +292,7 @@ namespace Instalador.Clases
                     // tcCondicion is appended verbatim after the FROM, so it must be empty or a
                     // complete clause such as "WHERE ...".
                     string SQL = @"
-                                INSERT INTO " + DB.SQLDatabaseReal(_DBReal, _Tabla) + (lcCampos == "*" ? "" : " (" + lcCampos + ")") + @"
+                                INSERT INTO " + DB.SQLDatabaseReal(_DBReal, _Tabla) + _GetColumnasInsert(lcCampos) + @"
                                 SELECT " + lcCampos + " FROM " + DB.SQLDatabaseReal(tcDbOrigen, _Tabla) + @"  
                                 " + tcCondicion;
                         //ejecutamos la instruccion
