@@ -54,34 +54,33 @@ namespace Instalador.Clases
             return lValido;
         }
 
-        private bool _lModulosValidos = true;
-
         private bool ValidatePrgs_ModModulos()
         {
-            _lModulosValidos = true;
+            bool lValido = true;
             var addoms = _oProcesosActuaDTS._DeserializeAddons();
 
             if (addoms != null)
             {
                 var addomsToList = addoms.AsEnumerable().ToList();
-                addomsToList.ForEach(add => ValidateFilesModulo(add));
+                // Every module is checked and reported; any problem makes the result false.
+                addomsToList.ForEach(add => lValido = ValidateFilesModulo(add) && lValido);
             }
 
-            // Addon problems are reported as errors and make the result false.
-            return _lModulosValidos;
+            return lValido;
         }
 
-        private void ValidateFilesModulo(ClassAddon toClassAddon)
+        private bool ValidateFilesModulo(ClassAddon toClassAddon)
         {
             string lcRutaModulos = Path.Combine(_oProcesosActuaDTS._cRutaservidor, "MODULOS");
             lcRutaModulos = Path.Combine(lcRutaModulos, toClassAddon.Nombre);
 
-            if (!ValidateFiles(lcRutaModulos))
+            bool lValido = ValidateFiles(lcRutaModulos);
+            if (!lValido)
             {
-                _lModulosValidos = false;
                 _oProcesosActuaDTS._AddEstadoProceso(
                     new EstadoProcesoDTS(this, EstadoValidacion.Error, "Se han detectado pantallas modificadas en la carpeta PRGS_MOD en el módulo de " + toClassAddon.Nombre2 + ". Estos ficheros se deben eliminar manualmente en " + Params._NombreProducto + " y volver a ejecutar el proceso."));
             }
+            return lValido;
         }
 
         private bool ValidateFiles(string tcRuta)
