@@ -243,26 +243,20 @@ namespace Instalador.ProcesosAdicionales
                          " INNER JOIN [" + _cDatabase + "].sys.tables t ON t.object_id = i.parent_object_id AND t.name = 'TABRELNET' " + Environment.NewLine;
                 DB.SQLExec(cQuery, ref _dataTable, 0);
                 // If no default constraint is bound to ULTFECENV, only the column is dropped.
-                if(_dataTable.Rows.Count > 0)
+                cQuery = string.Empty;
+                foreach (DataRow _row in _dataTable.Rows)
                 {
-                    foreach (DataRow _row in _dataTable.Rows)
-                    {
-                        // Constraint names come from sys.default_constraints, and the surrounding
-                        // spaces are trimmed before they are put into the ALTER statement.
-                        cQuery = " ALTER TABLE [" + _cDatabase + "].[dbo].[" + _ctable + "] DROP CONSTRAINT " + _row.Field<string>("name").Trim() + ";";
-                        // The constraint drop and the column drop go in one batch, so the column
-                        // drop follows its constraint drop.
-                        cQuery += " ALTER TABLE [" + _cDatabase + "].[dbo].[" + _ctable + "] DROP COLUMN ULTFECENV ";
-                    }
-
-                    // A failing batch is only reported through progress. The method still returns
-                    // true.
-                    if (!DB.SQLExec(cQuery))
-                    {
-                        NotificarProgreso("(ERROR)    Se ha producido un error en el subproceso 'ActualizarTablaTABRELNET' revisando columnas'." + Environment.NewLine + DB.Error_Message);
-                    }
+                    // Constraint names come from sys.default_constraints, and the surrounding
+                    // spaces are trimmed before they are put into the ALTER statement.
+                    cQuery += " ALTER TABLE [" + _cDatabase + "].[dbo].[" + _ctable + "] DROP CONSTRAINT " + _row.Field<string>("name").Trim() + ";";
                 }
-                else if (!DB.SQLExec(" ALTER TABLE [" + _cDatabase + "].[dbo].[" + _ctable + "] DROP COLUMN ULTFECENV "))
+                // The constraint drop and the column drop go in one batch, so the column drop
+                // follows its constraint drop.
+                cQuery += " ALTER TABLE [" + _cDatabase + "].[dbo].[" + _ctable + "] DROP COLUMN ULTFECENV ";
+
+                // A failing batch is only reported through progress. The method still returns
+                // true.
+                if (!DB.SQLExec(cQuery))
                 {
                     NotificarProgreso("(ERROR)    Se ha producido un error en el subproceso 'ActualizarTablaTABRELNET' revisando columnas'." + Environment.NewLine + DB.Error_Message);
                 }
