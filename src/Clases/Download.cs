@@ -119,7 +119,7 @@ namespace Instalador.Clases
     public void _GetFileFTP(string tcRuta, string tcFile, string tcCarpetaLocal, ref string tcFileFTP, ref string tcFileLocal)
     {
       string lcCarpetaLocal = "";
-      string lcFtpServer = String.Format("http://{0}",_FtpServer);
+      string lcFtpServer = String.Format("https://{0}",_FtpServer);
 
       tcRuta = (string.IsNullOrEmpty(tcRuta) ? "//" : ("//" + tcRuta + "//"));
       string lcFile = (string.IsNullOrEmpty(tcFile) ? Params._NombreSage50Zip:tcFile);
