@@ -119,11 +119,10 @@ namespace Instalador.Clases
         private bool RevisarDivisaClientes()
         {
 
-            // The column cleared here is idioma, checked against MONEDA codes. Any value that
-            // matches no currency code is emptied.
+            // Clears the currency on customers whose code no longer exists in MONEDA.
             bool lbRetorno = DB.SQLExec(
-                $@"Update {DB.SQLDatabaseReal(_cDataBaseGestion, "CLIENTES")} Set idioma = '' 
-                   Where (idioma) Not in (Select codigo
+                $@"Update {DB.SQLDatabaseReal(_cDataBaseGestion, "CLIENTES")} Set divisa = '' 
+                   Where (divisa) Not in (Select codigo
                                                             From   {DB.SQLDatabaseReal(_cDataBaseGestion, "MONEDA")})");
 
             if (!lbRetorno)
@@ -137,8 +136,8 @@ namespace Instalador.Clases
         {
            
             bool lbRetorno = DB.SQLExec(
-                $@"Update {DB.SQLDatabaseReal(_cDataBaseGestion, "PROVEED")} Set idioma = '' 
-                   Where (idioma) Not in (Select codigo
+                $@"Update {DB.SQLDatabaseReal(_cDataBaseGestion, "PROVEED")} Set divisa = '' 
+                   Where (divisa) Not in (Select codigo
                                                              From   {DB.SQLDatabaseReal(_cDataBaseGestion, "MONEDA")})");
 
             if (!lbRetorno)
