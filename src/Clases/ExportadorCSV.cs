@@ -54,16 +54,14 @@ namespace Instalador.Clases
             // including the last, ends with ';'.
             _datos.AsEnumerable().Cast<DataRow>().ToList().ForEach(loRow => AdjuntarAlCsvLosDatosDeLaFila(loRow));
 
-            GrabarFicheroConLasLineasDeDatosObtenidas(_oCsv.ToString());
+            // Write and move errors are logged and make Exportar return false. A failed write
+            // leaves the target file as it was.
+            if (!GrabarFicheroConLasLineasDeDatosObtenidas(_oCsv.ToString())) return false;
 
-            // Write and move errors are only logged, so Exportar still returns true when they
-            // fail.
-            CopiarFicheroGenerado();
-
-            return true;
+            return CopiarFicheroGenerado();
         }
 
-        private void CopiarFicheroGenerado()
+        private bool CopiarFicheroGenerado()
         {
             try
             {
@@ -76,7 +74,9 @@ namespace Instalador.Clases
             catch (System.Exception loEx)
             {
                 DB.Registrar_Error(loEx);
+                return false;
             }
+            return true;
         }
 
         private void ObtenerRutaTemporalParaGenerarElFichero()
@@ -93,7 +93,7 @@ namespace Instalador.Clases
             }
         }
 
-        private void GrabarFicheroConLasLineasDeDatosObtenidas(string contenido)
+        private bool GrabarFicheroConLasLineasDeDatosObtenidas(string contenido)
         {
             try
             {
@@ -102,7 +102,9 @@ namespace Instalador.Clases
             catch (System.Exception loEx)
             {
                 DB.Registrar_Error(loEx);
+                return false;
             }
+            return true;
         }
 
         private bool FaltanNombresOrigenEnDatos()
@@ -137,9 +139,8 @@ namespace Instalador.Clases
         {
             if (UsarComillas)
             {
-                // Quote marks inside the value are not doubled; the formatters only change ';' to
-                // ','.
-                texto = $"{COMILLAS}{texto}{COMILLAS}";
+                // Quote marks inside the value are doubled, as CSV asks.
+                texto = $"{COMILLAS}{texto?.Replace(COMILLAS, COMILLAS + COMILLAS)}{COMILLAS}";
             }
             return texto;
         }

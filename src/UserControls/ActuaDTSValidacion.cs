@@ -271,8 +271,8 @@ namespace Instalador.UserControls
         {
             int lnColumn = e.ColumnIndex;
 
-            // This skips column 0 (the image column) and index -1.
-            if (lnColumn > 0)
+            // This skips column 0 (the image column), index -1 and the header row.
+            if (lnColumn > 0 && e.RowIndex >= 0)
             {
                 if (this.ewgridValidaciones.Columns[lnColumn].Name == "_Seleccion")
                 {

@@ -73,6 +73,13 @@ namespace Instalador.Tests
                 Assert.True(lnTodas >= 3);
                 Assert.All(loGrid.Rows.Cast<System.Windows.Forms.DataGridViewRow>(), x => Assert.NotNull(x.Cells[0].Value));
 
+                // Un clic en la cabecera de «Validar» no cambia la marca de la fila actual.
+                EstadoProcesoDTS loActual = (EstadoProcesoDTS)loGrid.CurrentRow.DataBoundItem;
+                bool llMarca = loActual._Seleccion;
+                loPagina.GetType().GetMethod("EwgridValidaciones_CellClick", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance)
+                    .Invoke(loPagina, new object[] { loGrid, new System.Windows.Forms.DataGridViewCellEventArgs(loGrid.Columns["_Seleccion"].Index, -1) });
+                Assert.Equal(llMarca, loActual._Seleccion);
+
                 System.Windows.Forms.ComboBox loEstado = RecursosTests.Campo<System.Windows.Forms.ComboBox>(RecursosTests.Campo<object>(loPagina, "filtroIncidencias"), "ewcomboboxTipoEstado");
                 ProcesosActuaDTSController loControlador = RecursosTests.Campo<ProcesosActuaDTSController>(loPagina, "_oProcesosActuaDTSController");
                 Assert.Equal(loControlador._EstadoProcesos.Count, lnTodas);
@@ -115,6 +122,7 @@ namespace Instalador.Tests
             loDatos.Columns.Add("activo", typeof(bool));
             loDatos.Rows.Add("Pérez; López", "B-12.345", 1234.5m, new DateTime(2024, 3, 7, 10, 45, 0), true);
             loDatos.Rows.Add(null, null, DBNull.Value, DBNull.Value, false);
+            loDatos.Rows.Add("Bar \"El Pino\"", "", 0m, DBNull.Value, false);
             var loCampos = new List<DefinicionCampoExportable>
             {
                 new DefinicionCampoExportable("nombre", "Nombre", new CustomTextCSV(0)),
@@ -131,8 +139,10 @@ namespace Instalador.Tests
             Assert.Equal("\"Nombre\";\"CIF\";\"Importe\";\"Fecha\";\"Activo\";", laLineas[0]);
             Assert.Equal("\"Pérez, López\";\"B12345   \";\"1234,50\";\"07/03/2024\";\"Si\";", laLineas[1]);
             Assert.Equal("\"\";\"         \";\"0,00\";\"          \";\"No\";", laLineas[2]);
+            Assert.StartsWith("\"Bar \"\"El Pino\"\"\";", laLineas[3]);
 
             Assert.False(new ExportadorCSV(loDatos.Clone(), loCampos, lcFile).Exportar());
+            Assert.False(new ExportadorCSV(loDatos, loCampos, Path.Combine(_cCarpeta, "no existe", "datos.csv")).Exportar());
         }
     }
 }
